@@ -1,0 +1,145 @@
+using System;
+
+using Agilent.B1500.DataModels;
+using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
+
+namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
+{
+    /// <summary>
+    /// Ordered list of pulsed channel setups; only SMU descriptors produce entries.
+    /// </summary>
+    public class SmuIvPulseChannelSetupSequence : SetupSequence, ISmuIvPulseChannelSetupSequence
+    {
+        public SmuIvPulseChannelSetupSequence() : base() { }
+
+        /// <exception cref="ArgumentNullException">Argument is null.</exception>
+        public SmuIvPulseChannelSetupSequence(SmuIvPulseChannelSetup[] setups) : base(setups) { }
+
+        /// <exception cref="ArgumentNullException">Argument is null.</exception>
+        public SmuIvPulseChannelSetupSequence(SmuIvPulseChannelSetupSequence x) : base(x) { }
+
+        #region ISmuIvPulseChannelSetupSequence members
+
+        ISmuIvPulseChannelSetup ISmuIvPulseChannelSetupSequence.this[int index]
+        {
+            get { return this[index]; }
+        }
+
+        #endregion
+
+        #region Properties
+
+        public new SmuIvPulseChannelSetup this[int index]
+        {
+            get { return (SmuIvPulseChannelSetup)base[index]; }
+        }
+        #endregion
+
+        override public object Clone()
+        {
+            return new SmuIvPulseChannelSetupSequence(this);
+        }
+
+        public int IndexOf(ISmuIvPulseChannelSetup setup)
+        {
+            return base.IndexOf(setup as Setup);
+        }
+
+        public int IndexOf(IResourceDescriptor resDscr)
+        {
+            // Finds the first setup whose resource descriptor equals resDscr; returns the base
+            // class's not-found value otherwise.
+            return base.IndexOf(new ResourceEquality(resDscr));
+        }
+
+        public SmuIvPulseChannelSetup Insert(int index, IResourceDescriptor resDscr)
+        {
+            Throw.ForNull(resDscr);
+            SmuIvPulseChannelSetup each = Create(Context, resDscr);
+            // A non-SMU descriptor yields null; nothing is inserted and null is returned to the
+            // caller.
+            if (each != null) { base.Insert(index, each); }
+            return each;
+        }
+
+        public SmuIvPulseChannelSetup Add(IResourceDescriptor resDscr)
+        {
+            Throw.ForNull(resDscr);
+            SmuIvPulseChannelSetup each = Create(Context, resDscr);
+            if (each != null) { base.Add(each); }
+            return each;
+        }
+
+        public void AddRange(IResourceDescriptorSet resDscrs)
+        {
+            Throw.ForNull(resDscrs);
+            SmuIvPulseChannelSetup[] setups = new SmuIvPulseChannelSetup[resDscrs.Count];
+            for (int i = 0; i < setups.Length; i++)
+            {
+                setups[i] = Create(Context, resDscrs[i]);
+                // If any descriptor is not an SMU the whole range is dropped and the sequence is
+                // left unchanged, not partly added.
+                if (setups[i] == null) { return; }
+            }
+            base.AddRange(setups);
+        }
+
+        public int Move(ISmuIvPulseChannelSetup setup, int step)
+        {
+            // A non-Setup argument becomes null through the as cast and is passed on as null.
+            return base.Move(setup as Setup, step);
+        }
+
+        public void Remove(ISmuIvPulseChannelSetup setup)
+        {
+            base.Remove(setup as Setup);
+        }
+
+        public SmuIvPulseChannelSetup[] ToArray()
+        {
+            return (SmuIvPulseChannelSetup[])ToArray(typeof(SmuIvPulseChannelSetup));
+        }
+
+        virtual protected SmuIvPulseChannelSetup Create(
+            ISetupContext context, IResourceDescriptor resDscr)
+        {
+            // Subclasses override this to build a different setup type; returning null means the
+            // descriptor is rejected.
+            SmuDescriptor smuDscr = resDscr as SmuDescriptor;
+            if (smuDscr != null)
+            {
+                return new SmuIvPulseChannelSetup(context, smuDscr);
+            }
+            return null;
+        }
+
+        public class ResourceEquality : IPredicate
+        {
+            public ResourceEquality(IResourceDescriptor key)
+            {
+                this.key = key;
+            }
+
+            #region IPredicate Members
+
+            public bool Test(Setup x)
+            {
+                SmuIvPulseChannelSetup each = x as SmuIvPulseChannelSetup;
+                // Entries that are not SmuIvPulseChannelSetup never match, even if they carry the
+                // same descriptor.
+                return (each != null) && each.ResDscr.Equals(key);
+            }
+
+            #endregion
+
+            #region Implementation
+
+            /// <summary>The instance is generated by the constructor. </summary>
+            readonly IResourceDescriptor key;
+
+            #endregion
+        }
+    }
+}
