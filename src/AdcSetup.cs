@@ -3,10 +3,8 @@ using SpaService = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceIn
 using Intrinsics2900a = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
-using Agilent.B1500.Instrumentation.Models.AgB220xA.Primitives;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
-using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics.ServiceInterface;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {

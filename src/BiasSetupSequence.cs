@@ -9,7 +9,7 @@ using Spa2900A = Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {
-    public class BiasSetupSequence : SetupSequence, Spa.ServiceInterface.IBiasSetupSequence
+    public class BiasSetupSequence : SetupSequence, Spa::ServiceInterface.IBiasSetupSequence
     {
         #region Constructor
         /// <summary>

@@ -84,7 +84,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         public abstract void CollectData(DatumDescriptorSet data);
 
-        public abstract Spa.ChannelDataGenerator SelectDatum(
+        public abstract Spa::ChannelDataGenerator SelectDatum(
             DatumDescriptorSet data);
 
         public virtual void ConfineSourceRange()

@@ -1,12 +1,12 @@
 using Spa = Agilent.B1500.Instrumentation.Models.Spa.Primitives;  
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
-using Agilent.B1500.Nls;
+using Agilent.B1500.DataModels;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {
     /// <summary>Class of settings on setting A/D converter averaging automatically.</summary>
     public class HsAdcAutoAveragingSetup : HsAdcAveragingSetup
-        , Spa.ServiceInterface.IHsAdcAutoAveragingSetup
+        , Spa::ServiceInterface.IHsAdcAutoAveragingSetup
     {
         private IntegTimeHsAuto itHsAuto;
 

@@ -4,13 +4,12 @@ using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 using Spa = Agilent.B1500.Instrumentation.Models.Spa.Primitives;  
-using Agilent.B1500.Nls;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {
     /// <summary>Base class for HS A/D converter averaging settings.</summary>
     public abstract class HsAdcAveragingSetup : Setup
-        ,Spa.ServiceInterface.IHsAdcAveragingSetup
+        ,Spa::ServiceInterface.IHsAdcAveragingSetup
     {
         /// <summary>The resolution of the HS A/D converter.</summary>
         public const double Resolution = 1e-6;

@@ -1,12 +1,12 @@
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 using Spa = Agilent.B1500.Instrumentation.Models.Spa.Primitives;  
-using Agilent.B1500.Nls;
+using Agilent.B1500.DataModels;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {
     /// <summary>Class of settings on setting A/D converter averaging manually.</summary>
     public class HsAdcManualAveragingSetup : HsAdcAveragingSetup
-        , Spa.ServiceInterface.IHsAdcManualAveragingSetup
+        , Spa::ServiceInterface.IHsAdcManualAveragingSetup
     {
         private IntegTimeHsManual itHsManual;
 

@@ -2,13 +2,12 @@ using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 using Spa = Agilent.B1500.Instrumentation.Models.Spa.Primitives;  
-using Agilent.B1500.Nls;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {
     /// <summary>Class of settings on setting A/D converter averaging with PLC mode.</summary>
     public class HsAdcPlcAveragingSetup : HsAdcAveragingSetup
-        , Spa.ServiceInterface.IHsAdcPlcAveragingSetup
+        , Spa::ServiceInterface.IHsAdcPlcAveragingSetup
     {
         private IntegTimeHsPlc itHsPlc;
 

@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
 
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 
 using Spa = Agilent.B1500.Instrumentation.Models.Spa.Primitives;  
-using Agilent.B1500.Nls;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {
@@ -14,7 +12,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     /// Setup for HS A/D converter
     /// </summary>
     public class HsAdcSetup : Setup
-        , Spa.ServiceInterface.IHsAdcSetup
+        , Spa::ServiceInterface.IHsAdcSetup
     {
         /// <summary>All available averaging mode</summary>
         public static ISet<SetupSwitch> FullSet;
@@ -130,7 +128,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
 
         /// <inheritdoc/>
-        public Spa.ServiceInterface.IHsAdcAveragingSetup Averaging
+        public Spa::ServiceInterface.IHsAdcAveragingSetup Averaging
         {
             get
             {
@@ -162,7 +160,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// <summary>
         /// Selected setting of A/D converter averaging in Auto mode.
         /// </summary>
-        Spa.ServiceInterface.IHsAdcAutoAveragingSetup Spa.ServiceInterface.IHsAdcSetup.Auto
+        Spa::ServiceInterface.IHsAdcAutoAveragingSetup Spa::ServiceInterface.IHsAdcSetup.Auto
         {
             get
             {
@@ -184,7 +182,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// <summary>
         /// Selected setting of A/D converter averaging in Manual mode.
         /// </summary>
-        Spa.ServiceInterface.IHsAdcManualAveragingSetup Spa.ServiceInterface.IHsAdcSetup.Manual
+        Spa::ServiceInterface.IHsAdcManualAveragingSetup Spa::ServiceInterface.IHsAdcSetup.Manual
         {
             get
             {
@@ -206,7 +204,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// <summary>
         /// Selected setting of A/D converter averaging in Plc mode.
         /// </summary>
-        Spa.ServiceInterface.IHsAdcPlcAveragingSetup Spa.ServiceInterface.IHsAdcSetup.Plc
+        Spa::ServiceInterface.IHsAdcPlcAveragingSetup Spa::ServiceInterface.IHsAdcSetup.Plc
         {
             get
             {
@@ -226,7 +224,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
 
         /// <inheritdoc/>
-        Spa.ServiceInterface.IHsAdcTimeAveragingSetup Spa.ServiceInterface.IHsAdcSetup.Time
+        Spa::ServiceInterface.IHsAdcTimeAveragingSetup Spa::ServiceInterface.IHsAdcSetup.Time
         {
             get
             {
@@ -313,7 +311,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
         }
 
-        private void SetEffectiveAveraging(Spa.ServiceInterface.IHsAdcAveragingSetup x)
+        private void SetEffectiveAveraging(Spa::ServiceInterface.IHsAdcAveragingSetup x)
         {
             effective = Filter(GetSwitch(x));
         }
@@ -339,7 +337,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             return SetupSwitch.Auto;
         }
 
-        private SetupSwitch GetSwitch(Spa.ServiceInterface.IHsAdcAveragingSetup x)
+        private SetupSwitch GetSwitch(Spa::ServiceInterface.IHsAdcAveragingSetup x)
         {
             // Matching is by reference identity, so only this instance's own sub-setups are
             // accepted; a clone throws ArgumentException.

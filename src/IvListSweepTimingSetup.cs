@@ -9,7 +9,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
 	/// Timing of an IV list sweep. Switching Pulsed changes the kind of timing object held, and
 	/// ApplyTo writes trigger commands for one frame or for several linked frames.
 	/// </summary>
-	public class IvListSweepTimingSetup : Setup, Spa.ServiceInterface.IIvListSweepTimingSetup {
+	public class IvListSweepTimingSetup : Setup, Spa::ServiceInterface.IIvListSweepTimingSetup {
 		private SmuListSweepTimingIntrinsic intrinsic;
 
 		public IvListSweepTimingSetup(ISetupContext context)

@@ -207,9 +207,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 						case Modes.PulseBiased:
 							break;
 						default:
-							// Only staircase mode fixes up auto ranging. Pulsed modes leave the
-							// ranging as it is.
-							if (smuIvMonitorSetup.Effective == IMMeasurement.Ranging.Auto)
+							// Only staircase mode fixes up the current monitor's ranging. Pulsed
+							// modes leave the ranging as it is.
+							if (smuIvMonitorSetup.Effective == SmuIvMonitorSetup.SetupSwitch.IMonitor)
 							{
 								smuIvMonitorSetup.IMonitor.FixUpImRanging(table);
 								continue;

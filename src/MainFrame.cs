@@ -82,7 +82,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			}
 			// The frequency is written to every controller in the global context, not only this
 			// mainframe's.
-			foreach (ControlUnitIO unit in Setup.GlobalContext.Cuios)
+			foreach (IControlUnitIO unit in Setup.GlobalContext.Cuios)
 			{
 				unit.LineFrequency = frequency;
 			}

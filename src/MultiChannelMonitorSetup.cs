@@ -7,7 +7,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {
     /// <summary>Monitor setup for the B2900A based measurement</summary>
     public abstract class MultiChannelMonitorSetup : Setup
-        , Spa.ServiceInterface.IMultiChannelMonitorSetup
+        , Spa::ServiceInterface.IMultiChannelMonitorSetup
     {
         /// <summary>The sequence of the measure setup</summary>
         protected internal MonitorSetupSequence sequence;
@@ -50,7 +50,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
         }
 
-        Spa.ServiceInterface.IMonitorSetupSequence Spa.ServiceInterface.IMultiChannelMonitorSetup.Sequence
+        Spa::ServiceInterface.IMonitorSetupSequence Spa::ServiceInterface.IMultiChannelMonitorSetup.Sequence
         {
             get
             {
@@ -72,7 +72,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// </summary>
         /// <param name="data">A sweep result object</param>
         /// <returns>A reader of each sweep steps</returns>
-        public abstract Spa.IChannelDataReader SelectData(DatumDescriptorSet data);
+        public abstract Spa::IChannelDataReader SelectData(DatumDescriptorSet data);
 
         /// <inheritdoc />
         public override void Preset(ISetupContext context)

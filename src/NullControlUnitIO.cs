@@ -75,7 +75,7 @@ public class NullControlUnitIO: IControlUnitIO
     /// constructors
     public NullControlUnitIO()
       {
-        lineFrequency = Intrinsics.SystLfr.Frequencies.Hz50;
+        lineFrequency = Intrinsics.SystLfr.Frequencies.F50;
         try
           {
             // A missing variable gives a null string, and Parse then throws, so the catch below

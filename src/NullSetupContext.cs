@@ -1,4 +1,5 @@
 using Agilent.B1500.Instrumentation.Bus.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
 using B220 = Agilent.B1500.Instrumentation.Models.DalroVik.Primitives;
 using Intrinsics = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 

@@ -295,7 +295,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
       for (int i = 0; i < this.Count; i++)
         if (predicate.Test(this[i]))
-          ((SetupSequence)newone).Add(this[i]);
+          newone.Add(this[i]);
 
       return newone;
     }

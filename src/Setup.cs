@@ -17,7 +17,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     /// the high-voltage port set and the digital output word are static, so every setup in the
     /// process shares them.
     /// </summary>
-    public abstract class Setup : VolatileObject, Spa.ISetup
+    public abstract class Setup : VolatileObject, Spa::ISetup
     {
         #region Field storages
         protected const double HIGH_VOLTAGE = 42.0;
@@ -50,7 +50,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         #endregion
 
         #region Global Settings
-        public delegate Spa.IParameterTranslatorSet TranslatorSetQuery(string model);
+        public delegate Spa::IParameterTranslatorSet TranslatorSetQuery(string model);
 
         public delegate void ExecFunc();
 
@@ -61,7 +61,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             return globalContext = Verify.NotNull(context);
         }
 
-        public static Spa.IParameterTranslatorSet GetTranslatorSetFrom(string model)
+        public static Spa::IParameterTranslatorSet GetTranslatorSetFrom(string model)
         {
             return queryTranslatorSet(model);
         }
@@ -413,7 +413,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             return "(" + code.ToString() + ") " + message + "; ";
         }
 
-        private static Spa.IParameterTranslatorSet TranslatorSetQueryFallback(string model)
+        private static Spa::IParameterTranslatorSet TranslatorSetQueryFallback(string model)
         {
             return new DefaultParameterTranslatorSet();
         }

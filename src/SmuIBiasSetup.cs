@@ -577,7 +577,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// 
         /// </summary>
         /// <returns></returns>
-        protected override B1500.Instrumentation.Models.TelbeTo.Intrinsics.Smu GetSmu()
+        protected override Smu GetSmu()
         {
             return this.intrinsic.Smu;
         }
@@ -587,7 +587,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// </summary>
         /// <param name="smu"></param>
         /// <exception cref="NullReferenceException">smu is null</exception>
-        protected override void SetSmu(B1500.Instrumentation.Models.TelbeTo.Intrinsics.Smu smu)
+        protected override void SetSmu(Smu smu)
         {
             this.intrinsic.Smu = smu;
         }

@@ -89,7 +89,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
         public void Associate(ISmuIPulseIntrinsic iPulse) {
             // A null intrinsic is rejected here, so the null check in GetPulseBase only covers the
             // unassociated state.
-            Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.Throw.ForNull(iPulse);
+            Throw.ForNull(iPulse);
             this.iPulse = iPulse;
         }
 

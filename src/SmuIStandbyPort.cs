@@ -1,6 +1,6 @@
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
-using Agilent.B1500.Nls;
+using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
 using System;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives

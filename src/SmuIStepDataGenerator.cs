@@ -1,4 +1,5 @@
 using Agilent.B1500.DataModels;
+using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 using System;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives

@@ -204,10 +204,10 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// covers the start value alone; otherwise the range covering the larger of |start| and
         /// |stop| is used.
         /// </summary>
-        protected override Agilent.B1500.DataModels.IQualifiedDouble GetStart() { return SetupIntrinsic.CreateQualifiedDouble(cs.Start, cs.Scale is Agilent.B1500.Instrumentation.Models.Spa.Primitives.ExponentialSeries || !SetupIntrinsic.IsPwrCmpOff(cs.PowerCompliance) ? GetStartRange().Resolution : GetRange().Resolution); }
+        protected override Agilent.B1500.DataModels.IQualifiedDouble GetStart() { return SetupIntrinsic.CreateQualifiedDouble(cs.Start, cs.Scale is ExponentialSeries || !SetupIntrinsic.IsPwrCmpOff(cs.PowerCompliance) ? GetStartRange().Resolution : GetRange().Resolution); }
         protected override void SetStart(Agilent.B1500.DataModels.IQualifiedDouble value) { cs.Start = VerifySource(value == null ? Default.Start : value.Value); }
 
-        protected override Agilent.B1500.DataModels.IQualifiedDouble GetStop() { return SetupIntrinsic.CreateQualifiedDouble(cs.Stop, cs.Scale is Agilent.B1500.Instrumentation.Models.Spa.Primitives.ExponentialSeries || !SetupIntrinsic.IsPwrCmpOff(cs.PowerCompliance) ? GetStopRange().Resolution : GetRange().Resolution); }
+        protected override Agilent.B1500.DataModels.IQualifiedDouble GetStop() { return SetupIntrinsic.CreateQualifiedDouble(cs.Stop, cs.Scale is ExponentialSeries || !SetupIntrinsic.IsPwrCmpOff(cs.PowerCompliance) ? GetStopRange().Resolution : GetRange().Resolution); }
         protected override void SetStop(Agilent.B1500.DataModels.IQualifiedDouble value) { cs.Stop = VerifySource(value == null ? Default.Stop : value.Value); }
 
         protected override Agilent.B1500.DataModels.IQualifiedDouble GetCompliance()

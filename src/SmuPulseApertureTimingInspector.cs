@@ -1,7 +1,6 @@
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
-using SmuPulseSetup = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.SmuPulseSetup;
 
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives

@@ -1,7 +1,6 @@
 using System;
 
 using Agilent.B1500.DataModels;
-using Agilent.B1500.Nls;
 
 using Agilent.B1500.Instrumentation;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;

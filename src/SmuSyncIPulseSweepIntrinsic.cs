@@ -32,8 +32,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
   using Spa.Primitives.ServiceInterface;
 
   using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
-  using SeriesSet = Agilent.B1500.DataModels.SeriesSet;
-  using Series = Agilent.B1500.DataModels.Series;
 
   /// <summary>
   /// The pulsed channel's values live in the struct named Primary and the other channel's in

@@ -2,7 +2,7 @@ using System;
 using Core = Agilent.B1500.DataModels;
 using CondGroups = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
 using SmuIv = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
-using AppTypes = Agilent.B1500.Nls.AppTypes;
+using AppTypes = Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives;
 using Svc = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives

@@ -9,7 +9,6 @@ using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 
 using SmuVsRanging = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVsRanging;
 using SmuVsRangingSet = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVsRangingSet;
-using SmuVsRangingSetAnalysis = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVsRangingSetAnalysis;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {

@@ -3,7 +3,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     #region Using Directives
     using System;
 
-    using Util = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.Util;
     using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
     using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 
@@ -12,7 +11,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     using Agilent.B1500.License.ServiceInterface;
 
     using ICommand = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.ICommand;
-    using ICommandWriter = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.ICommandWriter;
+    using ICommandWriter = Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ICommandWriter;
     using Command = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.Command;
 
     using SmuVsRanging    = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVsRanging;

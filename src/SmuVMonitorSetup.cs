@@ -3,7 +3,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     #region Using Directives
     using System;
     using System.Diagnostics.CodeAnalysis;
-    using Util = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.Util;
     using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 
     using Agilent.B1500.DataModels;
@@ -11,7 +10,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     using Agilent.B1500.License.ServiceInterface;
 
     using ICommand = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.ICommand;
-    using ICommandWriter = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.ICommandWriter;
+    using ICommandWriter = Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ICommandWriter;
     using Command = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.Command;
     using RMParam = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.RMParam;
     using SmuVmFixedRanging = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVmFixedRanging;
@@ -37,8 +36,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
 
         /// <summary>
-        /// This is a struct, so the copy constructor copies Ranging and the Rm reference by value;
-        /// the RMParam object itself is shared with the source setup.
+        /// This is a struct, so the copy constructor copies Ranging and Rm by value; RMParam is a
+        /// value type too, so a copy never shares its rating with the source setup.
         /// </summary>
         private VmSetup vmParam;
 

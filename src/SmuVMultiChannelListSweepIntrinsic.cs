@@ -7,7 +7,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
     using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
     using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
-    using Agilent.B1500.Nls;
     using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 
 

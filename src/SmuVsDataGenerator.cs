@@ -1,7 +1,6 @@
 using System;
 using Core = Agilent.B1500.DataModels;
 using CondGroups = Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
-using AppTypes = Agilent.B1500.Nls.AppTypes;
 
 namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 {

@@ -1,12 +1,10 @@
 using System;
 
 using Agilent.B1500.DataModels;
-using Agilent.B1500.Nls;
 
 using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
-using Agilent.B1500.Instrumentation.Models.AgB220xA.Primitives;
 
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics;
@@ -71,7 +69,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 	}
 
-	public class HpSmuCollection : ChannelUnitCollection, IHpSmuCollection
+	public class HpSmuCollection : ChannelUnitCollection, IChannelUnitCollectable, IHpSmuCollection
 	{
 		#region Constructors
 		public HpSmuCollection()

@@ -1,0 +1,26 @@
+using System;
+
+namespace Agilent.B1500.Instrumentation.Models.DalroVik.Primitives
+{
+	/// <summary>
+	/// Argument checks of the matrix primitives.
+	/// </summary>
+	public static class Verify
+	{
+		/// <summary>
+		/// Checks that a reference is not null.
+		/// </summary>
+		/// <typeparam name="T">The type of the reference.</typeparam>
+		/// <param name="x">The reference to check.</param>
+		/// <returns><paramref name="x"/> itself.</returns>
+		/// <exception cref="ArgumentNullException"><paramref name="x"/> is null.</exception>
+		public static T NotNull<T>(T x)
+		{
+			if (x == null)
+			{
+				throw new ArgumentNullException();
+			}
+			return x;
+		}
+	}
+}

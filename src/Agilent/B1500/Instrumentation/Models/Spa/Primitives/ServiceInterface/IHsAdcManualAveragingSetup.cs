@@ -1,0 +1,9 @@
+namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
+{
+	/// <summary>
+	/// Manual averaging of the high-speed A/D converter.
+	/// </summary>
+	public interface IHsAdcManualAveragingSetup
+	{
+	}
+}

@@ -1,0 +1,20 @@
+namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
+{
+	/// <summary>
+	/// Thrown when a current pulse base is beyond what the SMU can output.
+	/// </summary>
+	public class SmuIPulseBaseOutOfRangeException : SetupException
+	{
+		/// <summary>
+		/// Initializes the exception with the values its message reports.
+		/// </summary>
+		/// <param name="smuName">Name of the SMU kind (its qualifier) or of the SMU.</param>
+		/// <param name="minimum">The smallest value allowed.</param>
+		/// <param name="maximum">The largest value allowed.</param>
+		public SmuIPulseBaseOutOfRangeException(string smuName, double minimum, double maximum)
+			: base("The current pulse base is out of range for " + smuName + ": " +
+				Format(minimum) + " A <= value <= " + Format(maximum) + " A.")
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
+{
+	/// <summary>
+	/// Thrown when the pulse measurement delay time is outside its range.
+	/// </summary>
+	public class SmuPulseMeasurementDelayTimeOutOfRangeException : SetupException
+	{
+		/// <summary>
+		/// Initializes the exception with the values its message reports.
+		/// </summary>
+		/// <param name="minimum">The smallest value allowed.</param>
+		/// <param name="maximum">The largest value allowed.</param>
+		public SmuPulseMeasurementDelayTimeOutOfRangeException(double minimum, double maximum)
+			: base("The pulse measurement delay time is out of range: " + Format(minimum) +
+				" s <= value <= " + Format(maximum) + " s.")
+		{
+		}
+	}
+}

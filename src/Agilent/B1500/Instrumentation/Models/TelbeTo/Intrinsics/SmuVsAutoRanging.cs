@@ -1,0 +1,22 @@
+namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics
+{
+	/// <summary>
+	/// Represents full automatic voltage source ranging; its only instance is <see cref="SmuVsRanging.VsAuto"/>.
+	/// </summary>
+	/// <remarks>
+	/// With this ranging the resolution of a source value follows the range automatic ranging picks for it.
+	/// </remarks>
+	/// <threadsafety static="true" instance="true"/>
+	public sealed class SmuVsAutoRanging : SmuVsRanging
+	{
+		/// <summary>
+		/// Initializes the instance <see cref="SmuVsRanging.VsAuto"/>.
+		/// </summary>
+		/// <param name="name">The name of the ranging.</param>
+		/// <param name="integralValue">The code of the ranging.</param>
+		internal SmuVsAutoRanging(string name, int integralValue)
+			: base(name, integralValue)
+		{
+		}
+	}
+}

@@ -1,0 +1,41 @@
+namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics
+{
+	/// <summary>
+	/// The message ":TRIGger[c]:ACQuire:TIMer &lt;time&gt;": sets the period of the timer triggering the channel's measurement (acquire).
+	/// </summary>
+	public class TrigAcqTim : ChannelCommand
+	{
+		private double period;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TrigAcqTim"/> class.
+		/// </summary>
+		public TrigAcqTim()
+		{
+		}
+
+		/// <summary>
+		/// Gets or sets the timer period in s.
+		/// </summary>
+		public double Period
+		{
+			get
+			{
+				return this.period;
+			}
+			set
+			{
+				this.period = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets the message text, e.g. ":TRIG1:ACQ:TIM &lt;value&gt;".
+		/// </summary>
+		/// <returns>The message.</returns>
+		public override string ToCommandString()
+		{
+			return ":TRIG" + this.Suffix + ":ACQ:TIM " + Format(this.period);
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
+
+namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface
+{
+	/// <summary>
+	/// Thrown when the secondary sweep list of a list sweep has too few or too many values.
+	/// </summary>
+	public class IvListSweepSecondaryListLengthOutOfRangeException : SetupException
+	{
+		/// <summary>
+		/// Initializes the exception with the values its message reports.
+		/// </summary>
+		/// <param name="length">Number of values the list has.</param>
+		/// <param name="minimum">The smallest number of values allowed.</param>
+		/// <param name="maximum">The largest number of values allowed.</param>
+		public IvListSweepSecondaryListLengthOutOfRangeException(int length, int minimum,
+			int maximum)
+			: base("The secondary sweep list has " + length + " values; it must have " + minimum +
+				" to " + maximum + " values.")
+		{
+		}
+	}
+}
