@@ -5,7 +5,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics
 	/// </summary>
 	public class TrigTranCoun : ChannelCommand
 	{
-		private int count;
+		private int count = 1;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="TrigTranCoun"/> class.
@@ -15,7 +15,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics
 		}
 
 		/// <summary>
-		/// Gets or sets the count.
+		/// Gets or sets the count; 1 (the instrument's reset value) unless set.
 		/// </summary>
 		public int Count
 		{
