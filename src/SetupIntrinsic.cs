@@ -280,5 +280,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 			return value;
 		}
+
+		/// <summary>
+		/// Appends a command list to the slot of its frame, after any list already there, so the
+		/// lists of two channels of one frame are both kept.
+		/// </summary>
+		/// <param name="commands">The command lists, indexed by frame.</param>
+		/// <param name="frameIndex">The frame of the channel the list is for.</param>
+		/// <param name="list">The commands to append.</param>
+		protected static void AddToFrame (ICommand[][] commands, int frameIndex, ICommand[] list)
+		{
+			ICommand[] held = commands[frameIndex];
+			commands[frameIndex] = held == null ? list : System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Concat (held, list));
+		}
 	}
 }

@@ -347,14 +347,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 = syncCmdSet18.Channel
                 = SyncSmu.Channel;
 
-                commands[SyncSmu.Channel.FrameIndex]
-                = new ICommand[]
+                AddToFrame(commands, SyncSmu.Channel.FrameIndex
+                , new ICommand[]
                 {
                     syncCmdSet1, syncCmdSet3, syncCmdSet4, syncCmdSet5, syncCmdSet6
                     , syncCmdSet7, syncCmdSet8, syncCmdSet9 , syncCmdSet10, syncCmdSet11
                     , syncCmdSet12, syncCmdSet13, syncCmdSet14, syncCmdSet15, syncCmdSet16
                     , syncCmdSet17, syncCmdSet18
-                };
+                });
             }
 
             return commands;

@@ -297,16 +297,16 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                     outpHcap, sourFuncMode, armTranCoun, trigTranCoun
                 };
             // The sync list is added only when a sync channel exists and is a different channel.
-            // If the sync channel were the primary one, its list would overwrite the primary list
-            // in the same slot.
+            // If the sync channel were the primary one, its list would redo the primary channel in
+            // the same slot.
             if (!SyncSmu.Channel.Equals(Channel.Null) && !PrimSmu.Channel.Equals(SyncSmu.Channel))
-                commands[SyncSmu.Channel.FrameIndex] =
+                AddToFrame(commands, SyncSmu.Channel.FrameIndex,
                     new ICommand[] {
                         sourFuncTrigContSync, sourFuncShapSync, sourCurrRangSync, sourCurrRangAutoLimSync,
                         sourCurrImmSync, sourCurrStarSync, sourCurrStopSync, sourCurrPoinSync,
                         sourCurrModeSync, sourSweSpacSync, sourSweStaSync, sourSweRangSync, sensVoltProtSync,
                         outpHcapSync, sourFuncModeSync, armTranCounSync, trigTranCounSync
-                    };
+                    });
             return commands;
         }
         /// <!--<value>Passes underlying SmuISweepIntrinsic.Mode property</value>-->

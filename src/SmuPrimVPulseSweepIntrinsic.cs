@@ -280,27 +280,25 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
       // Single  : FUNC:CONT =ON
       // Double  : Last FUNC:CONT =ON
-      return new ICommand[][]
-      {
-        new ICommand[] // PrimSMU
+      ICommand[][] commands = new ICommand[4][];
+      AddToFrame(commands, PrimSmu.Channel.FrameIndex, new ICommand[] // PrimSMU
         {
           primTrigCont, primFuncShapPuls,
           primVoltRangeAuto, primVoltLowerRange,
           primVoltImm, primVoltStar, primVoltStop, primVoltPoin,
           primVoltModeSwe, primSweSpac, primSweSta, primSweRang,
           primCurrProt, primFuncModeVolt, primTranArmCoun, primTrigCoun
-        },
-        !SyncSmu.Channel.Equals(Channel.Null) && !PrimSmu.Channel.Equals(SyncSmu.Channel) ?
-        new ICommand[] // SyncSMU
+        });
+      if (!SyncSmu.Channel.Equals(Channel.Null) && !PrimSmu.Channel.Equals(SyncSmu.Channel))
+        AddToFrame(commands, SyncSmu.Channel.FrameIndex, new ICommand[] // SyncSMU
         {
           syncTrigCont, syncFuncShapDC,
           syncVoltRangeAuto, syncVoltLowerRange,
           syncVoltImm, syncVoltStar, syncVoltStop, syncVoltPoin,
           syncVoltModeSwe, syncSweSpac, syncSweSta, syncSweRang,
           syncCurrProt, syncFuncModeVolt, syncTranArmCoun, syncTrigCoun
-        }
-        : null
-      };
+        });
+      return commands;
     }
 
     #endregion

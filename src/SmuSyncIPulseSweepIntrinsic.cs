@@ -301,7 +301,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
       {
         ICommand[][] commands_sync = commands;
         int commands_sync_frameIndex = this.SyncSmu.Channel.FrameIndex;
-        commands_sync[commands_sync_frameIndex] = new ICommand[]{
+        AddToFrame(commands_sync, commands_sync_frameIndex, new ICommand[]{
                                                                   sbTrigContOn,
                                                                   sbSrcShap,
                                                                   sbSrcRang,
@@ -319,7 +319,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                                                                   sbSrcFunc,
                                                                   sbTrigAcnt,
                                                                   sbTrigPcnt
-                                                                };
+                                                                });
       }
       return commands;
     }

@@ -150,11 +150,11 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				new SmuIv.ICommand[] { s1TrgContSour, s1SrcFuncMode, s1SrcFuncShap, s1SrcVoltRangAuto, s1SrcVoltRangAutoLlimMin, s1SrcVoltImm, s1SrcVoltStar, s1SrcVoltStop, s1SrcVoltPoin,
 					s1SrcVoltModeSwe, s1SrcSweSpac, s1SrcSweSta, s1SrcSweRang, s1SensCurrProt, s1ArmTranCoun, s1TrigTranCoun};
 			// The sync block is added only when a distinct sync channel exists. Otherwise the sync
-			// commands would overwrite or duplicate the primary frame.
+			// commands would redo the primary channel.
 			if (!SyncSmu.Channel.Equals(SmuIv.Channel.Null) && !PrimSmu.Channel.Equals(SyncSmu.Channel))
-				commands[SyncSmu.Channel.FrameIndex] =
+				AddToFrame(commands, SyncSmu.Channel.FrameIndex,
 					new SmuIv.ICommand[] { s2TrgContSour, s2SrcFuncMode, s2SrcFuncShap, s2SrcVoltRangAuto, s2SrcVoltRangAutoLlimMin, s2SrcVoltImm, s2SrcVoltStar, s2SrcVoltStop, s2SrcVoltPoin,
-						s2SrcVoltModeSwe, s2SrcSweSpac, s2SrcSweSta, s2SrcSweRang, s2SensCurrProt, s2ArmTranCoun, s2TrigTranCoun };
+						s2SrcVoltModeSwe, s2SrcSweSpac, s2SrcSweSta, s2SrcSweRang, s2SensCurrProt, s2ArmTranCoun, s2TrigTranCoun });
 			return commands;
 		}
 

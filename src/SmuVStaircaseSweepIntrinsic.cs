@@ -291,7 +291,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             // both refer to the same channel, only the primary list is stored at that frame slot.
             if (!(this.SyncSmu.Channel.Equals(Ag.Channel.Null) || this.PrimSmu.Channel.Equals(this.SyncSmu.Channel)))
             {
-                retval[this.SyncSmu.Channel.FrameIndex] = new Ag.ICommand[16] {
+                AddToFrame(retval, this.SyncSmu.Channel.FrameIndex, new Ag.ICommand[16] {
                         sourFuncTrigContOn_0,
                         sourFuncShapDC_0,
                         sourVoltRangAuto_0,
@@ -307,7 +307,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                         sensCurrProt_0,
                         sourFuncModeVolt_0,
                         armTranCoun_0,
-                        trigTranCoun_0};
+                        trigTranCoun_0});
             }
             return retval;
         }

@@ -26,12 +26,12 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics
 		}
 
 		/// <summary>
-		/// Parses a reply; the long forms GROund and FLOat are accepted too, in any case.
+		/// Parses a reply; the long forms GROund and FLOat are accepted too, in any case. Any other
+		/// reply, such as the "0" the offline session answers to every query, is the reset state, grounded.
 		/// </summary>
 		/// <param name="response">The reply text.</param>
 		/// <returns>The parsed reply.</returns>
 		/// <exception cref="ArgumentNullException"><paramref name="response"/> is null.</exception>
-		/// <exception cref="FormatException">The reply is neither GRO nor FLO.</exception>
 		public static OutpLowQR Parse(string response)
 		{
 			if (response == null)
@@ -47,7 +47,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics
 			{
 				return new OutpLowQR(false);
 			}
-			throw new FormatException("Not a low terminal state: " + response);
+			return new OutpLowQR(true);
 		}
 	}
 }
