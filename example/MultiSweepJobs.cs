@@ -22,7 +22,14 @@ namespace Example
 		/// </summary>
 		private static void RunMultisweep()
 		{
-			SetupContext context = session.Context;
+			MeasureMultisweep(session.Context, BuildMultisweep(session.Context));
+		}
+
+		/// <summary>
+		/// Builds the source setup of the multi-channel sweep from the values given on the command line.
+		/// </summary>
+		private static MultiChannelIvSweepSourceSetup BuildMultisweep(SetupContext context)
+		{
 			SmuDescriptorSet smus = session.Configuration.Map.GetSmuDescriptors();
 			SmuDescriptor vSmu = smus[0], iSmu = smus[1 % smus.Count];
 			// An option of the set by name, or a descriptor of that name the set does not hold.
@@ -54,6 +61,16 @@ namespace Example
 			primary.StopCondition = Find(primary.StopConditions, Text("stop", "NONE"));
 			primary.PostOutput = Find(primary.PostOutputs, Text("post", "START"));
 			primary.BiasRetention = Find(primary.BiasRetentions, Text("retain", "OFF"));
+			return source;
+		}
+
+		/// <summary>
+		/// Runs the multi-channel sweep of the source setup (hold, delay) and prints its data.
+		/// </summary>
+		private static void MeasureMultisweep(SetupContext context, MultiChannelIvSweepSourceSetup source)
+		{
+			PrimaryMultiChannelIvSweepSetup primary = source.Primary;
+			SmuDescriptor vSmu = primary.Sequence[0].SmuDscr, iSmu = primary.Sequence[1].SmuDscr;
 			Console.WriteLine("primary: " + primary.Sequence.Count + " channels, " + primary.Locus + " " + primary.Scale + ", " + primary.StepCount + " steps, " + primary.SampleCount + " samples, stop " + primary.StopCondition + ", post " + primary.PostOutput + ", bias retention " + primary.BiasRetention);
 
 			MultiChannelBiasSetup bias = new MultiChannelBiasSetup(context);

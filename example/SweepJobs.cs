@@ -19,10 +19,25 @@ namespace Example
 		/// </summary>
 		private static void RunSweep()
 		{
+			IvSweepSourceSetup source = BuildSweep(session.Context);
+			SmuPrimarySweepSetup primary = source.Primary.Sweep;
+			Console.WriteLine(primary.DatumName + ": " + primary.Locus + " " + primary.Scale + " " + Show(primary.Start) + " to " + Show(primary.Stop) + ", " + primary.StepCount.Value + " step(s), " + primary.SampleCount + " sample(s), compliance " + Show(primary.Compliance)
+				+ (primary.Synchronous.Enabled ? "; synchronous " + primary.Synchronous.DatumName + " = " + Show(primary.Synchronous.Offset) + " + " + Show(primary.Synchronous.Ratio) + " x " + primary.DatumName : "")
+				+ (source.Secondary.Sweep.Enabled ? "; secondary " + source.Secondary.Sweep.DatumName + " " + Show(source.Secondary.Sweep.Start) + " to " + Show(source.Secondary.Sweep.Stop) + " in " + source.Secondary.Sweep.Count + " step(s)" : ""));
+			DataFmtIEEE754Reader reader;
+			MeasureStaircaseSweep(session.Context, source, new SmuIvPulseSetup(session.Context, primary.SmuDscr), Number("hold", 0), Number("delay", 0), out reader);
+			Console.WriteLine("read past the end: " + reader.Read(5000, new IQualifiedDouble[reader.DatumDscrs.Count], 0));
+		}
+
+		/// <summary>
+		/// Builds the source setup of the sweep from the values given on the command line.
+		/// </summary>
+		private static IvSweepSourceSetup BuildSweep(SetupContext context)
+		{
 			SmuDescriptorSet smus = session.Configuration.Map.GetSmuDescriptors();
 			SmuDescriptor other = smus[1 % smus.Count];
 			bool voltage = Text("source", "V").ToUpperInvariant() == "V";
-			IvSweepSourceSetup source = BuildStaircaseSweep(session.Context, smus[0], other, voltage, Number("start", voltage ? 0 : 1E-4), Number("stop", voltage ? 1 : 1E-3), Count("points", 5), Text("scale", "LINEAR"), Text("locus", "SINGLE"), Number("compliance", voltage ? 0.01 : 5));
+			IvSweepSourceSetup source = BuildStaircaseSweep(context, smus[0], other, voltage, Number("start", voltage ? 0 : 1E-4), Number("stop", voltage ? 1 : 1E-3), Count("points", 5), Text("scale", "LINEAR"), Text("locus", "SINGLE"), Number("compliance", voltage ? 0.01 : 5));
 			SmuPrimarySweepSetup primary = source.Primary.Sweep;
 			if (Text("ratio", null) != null || Text("offset", null) != null)
 			{
@@ -44,12 +59,7 @@ namespace Example
 				secondary.StepWidth = new QualifiedDouble(Number("sstep", secondVoltage ? 0.5 : 1E-4));
 				secondary.Compliance = new QualifiedDouble(Number("scompliance", secondVoltage ? 0.01 : 5));
 			}
-			Console.WriteLine(primary.DatumName + ": " + primary.Locus + " " + primary.Scale + " " + Show(primary.Start) + " to " + Show(primary.Stop) + ", " + primary.StepCount.Value + " step(s), " + primary.SampleCount + " sample(s), compliance " + Show(primary.Compliance)
-				+ (primary.Synchronous.Enabled ? "; synchronous " + primary.Synchronous.DatumName + " = " + Show(primary.Synchronous.Offset) + " + " + Show(primary.Synchronous.Ratio) + " x " + primary.DatumName : "")
-				+ (source.Secondary.Sweep.Enabled ? "; secondary " + source.Secondary.Sweep.DatumName + " " + Show(source.Secondary.Sweep.Start) + " to " + Show(source.Secondary.Sweep.Stop) + " in " + source.Secondary.Sweep.Count + " step(s)" : ""));
-			DataFmtIEEE754Reader reader;
-			MeasureStaircaseSweep(session.Context, source, new SmuIvPulseSetup(session.Context, smus[0]), Number("hold", 0), Number("delay", 0), out reader);
-			Console.WriteLine("read past the end: " + reader.Read(5000, new IQualifiedDouble[reader.DatumDscrs.Count], 0));
+			return source;
 		}
 
 		/// <summary>

@@ -57,6 +57,20 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				return primary;
 			}
 		}
+		/// <summary>
+		/// Serialization entry point; the setter stores a clone and rejects null.
+		/// </summary>
+		public virtual PrimaryIvSweepSetup PrimaryIO
+		{
+			get
+			{
+				return primary;
+			}
+			set
+			{
+				primary = (PrimaryIvSweepSetup)Verify.NotNull(value).Clone();
+			}
+		}
 		ISecondaryIvSweepSetup IIvSweepSourceSetup.Secondary
 		{
 			get
@@ -69,6 +83,17 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			get
 			{
 				return secondary;
+			}
+		}
+		public virtual SecondaryIvSweepSetup SecondaryIO
+		{
+			get
+			{
+				return secondary;
+			}
+			set
+			{
+				secondary = (SecondaryIvSweepSetup)Verify.NotNull(value).Clone();
 			}
 		}
 		public string IndexName

@@ -14,6 +14,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Selects the sweep that is written.
 		/// </summary>
+		[System.Xml.Serialization.XmlType(Namespace = "Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.PrimaryIvSweepSetup")]
 		public enum SetupSwitch
 		{
 			ISweep,
@@ -24,6 +25,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		SmuPrimaryVSweepSetup vSweep;
 		SetupSwitch effective;
 		SweepCondition sweepCondition;
+
+		/// <summary>
+		/// Creates both sweeps on a virtual SMU, for XmlSerializer.
+		/// </summary>
+		public PrimaryIvSweepSetup()
+			: this(new NullSetupContext(), SmuDescriptor.CreateVirtual())
+		{
+		}
 
 		/// <summary>
 		/// Creates both sweeps on the SMU the descriptor names; the current sweep starts
@@ -77,6 +86,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// The condition that stops the sweep early; with power compliance, no condition reads as
 		/// stopping on any abnormal state.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public IDescriptor StopCondition
 		{
 			get { return this.sweepCondition.GetCondition(GetEffectiveSweep().PowerCompliant); }
@@ -86,9 +96,37 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The stop conditions that can be set.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public IDescriptorSet StopConditions
 		{
 			get { return this.sweepCondition.GetConditions(GetEffectiveSweep().PowerCompliant); }
+		}
+
+		/// <summary>
+		/// The stop condition by name, the form XmlSerializer keeps.
+		/// </summary>
+		public string StopConditionIO
+		{
+			get { return this.StopCondition.Name; }
+			set { this.StopCondition = SweepCondition.FindStopCondition(value); }
+		}
+
+		/// <summary>
+		/// The current sweep for XmlSerializer; the setter stores a clone.
+		/// </summary>
+		public SmuPrimaryISweepSetup ISweepIO
+		{
+			get { return this.iSweep; }
+			set { this.iSweep = (SmuPrimaryISweepSetup)Verify.NotNull(value).Clone(); }
+		}
+
+		/// <summary>
+		/// The voltage sweep for XmlSerializer; the setter stores a clone.
+		/// </summary>
+		public SmuPrimaryVSweepSetup VSweepIO
+		{
+			get { return this.vSweep; }
+			set { this.vSweep = (SmuPrimaryVSweepSetup)Verify.NotNull(value).Clone(); }
 		}
 
 		#endregion

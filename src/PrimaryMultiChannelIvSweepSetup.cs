@@ -255,6 +255,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
     }
 
     /// <summary>
+    /// The stop condition by name, the form XmlSerializer keeps.
+    /// </summary>
+    public string StopConditionIO {
+      get { return StopCondition.Name; }
+      set { StopCondition = SweepCondition.FindStopCondition(value); }
+    }
+
+    /// <summary>
     /// 以降の出力設定を取得または設定する。
     /// </summary>
     [XmlIgnore]
@@ -271,6 +279,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
     [XmlIgnore]
     public IDescriptorSet PostOutputs {
       get { return Intrinsics.PostSweepOutput.Set; }
+    }
+
+    /// <summary>
+    /// The output after the sweep by name, the form XmlSerializer keeps.
+    /// </summary>
+    public string PostOutputIO {
+      get { return PostOutput.Name; }
+      set { PostOutput = DescriptorFinder.Find(value, PostOutputs); }
     }
 
     /// <summary>

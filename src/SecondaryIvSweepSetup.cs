@@ -75,6 +75,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			{ return this.Sweep; }
 		}
 
+		[System.Xml.Serialization.XmlIgnore]
 		public SmuSecondarySweepSetup Sweep
 		{
 			get { return this.GetEffectiveSweep(); }
@@ -101,6 +102,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			get{ return this.iSweep; }
 		}
 
+		/// <summary>
+		/// The current sweep for XmlSerializer; the setter stores a clone.
+		/// </summary>
+		public virtual SmuSecondaryISweepSetup ISweepIO
+		{
+			get { return this.iSweep; }
+			set { this.iSweep = (SmuSecondaryISweepSetup)Verify.NotNull(value).Clone(); }
+		}
+
 		ISmuSecondaryVSweepSetup ISecondaryIvSweepSetup.VSweep
 		{
 			get{ return this.VSweep; }
@@ -109,6 +119,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		public SmuSecondaryVSweepSetup VSweep
 		{
 			get{ return this.vSweep; }
+		}
+
+		/// <summary>
+		/// The voltage sweep for XmlSerializer; the setter stores a clone.
+		/// </summary>
+		public virtual SmuSecondaryVSweepSetup VSweepIO
+		{
+			get { return this.vSweep; }
+			set { this.vSweep = (SmuSecondaryVSweepSetup)Verify.NotNull(value).Clone(); }
 		}
 
 		// ●メソッド

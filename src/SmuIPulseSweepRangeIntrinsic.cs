@@ -92,6 +92,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// <summary>
         /// Gets or sets the initial pulse level.
         /// </summary>
+        [XmlIgnore]
         public IQualifiedDouble PulseBase
         {
             get { return GetPulseBase(); }
@@ -99,8 +100,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
 
         /// <summary>
+        /// Gets or sets the initial pulse level as a number, the form XmlSerializer keeps.
+        /// </summary>
+        public double PulseBaseIO
+        {
+            get { return cs.PulseBase; }
+            set {        cs.PulseBase = value; }
+        }
+
+        /// <summary>
         /// Gets or sets the SMU current ranging type.
         /// </summary>
+        [XmlIgnore]
         public SmuIsRanging  Ranging
         {
             get { return GetRanging(); }
@@ -119,6 +130,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// <summary>
         /// Gets or sets the SMU sweep scale.
         /// </summary>
+        [XmlIgnore]
         public Series Scale
         {
             get { return cs.Scale; }

@@ -84,6 +84,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         #region properties
 
+        [System.Xml.Serialization.XmlIgnore]
         public SmuIsRanging Ranging
         {
             get { return GetRanging(); }
@@ -92,6 +93,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         public SmuIsRangingSet Rangings { get { return Traits.IsRangings; } }
 
+        [System.Xml.Serialization.XmlIgnore]
         public Series Scale
         {
             get { return cs.Scale; }

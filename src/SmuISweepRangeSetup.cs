@@ -45,6 +45,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     }
 
   
+    [System.Xml.Serialization.XmlElement (typeof (SmuISweepRangeIntrinsic)), System.Xml.Serialization.XmlElement (typeof (SmuIPulseSweepRangeIntrinsic))]
     public SmuSweepRangeIntrinsic IntrinsicIO {
       // Both accessors clone, so outside code never shares the internal intrinsic.
       get { return (SmuSweepRangeIntrinsic) intrinsic.Clone (); }
@@ -73,36 +74,42 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
     #region "implements ISmuSweepRangeSetup"
 
+    [System.Xml.Serialization.XmlIgnore]
     public override IQualifiedDouble Start
     {
       get { return GetStart (); }
       set { SetStart (value); }
     }
 
+    [System.Xml.Serialization.XmlIgnore]
     public override IQualifiedDouble [] Starts
     {
       get { return intrinsic.Traits.GetTypicalISources (); }
     }
 
 
+    [System.Xml.Serialization.XmlIgnore]
     public override IQualifiedDouble Stop
     {
       get { return GetStop (); }
       set { SetStop (value); }
     }
 
+    [System.Xml.Serialization.XmlIgnore]
     public override IQualifiedDouble [] Stops
     {
       get { return intrinsic.Traits.GetTypicalISources (); }
     }
 
 
+    [System.Xml.Serialization.XmlIgnore]
     public override IQualifiedDouble Compliance
     {
       get { return GetCompliance (); }
       set { SetCompliance (value); }
     }
 
+    [System.Xml.Serialization.XmlIgnore]
     public override IQualifiedDouble [] Compliances
     {
       get { return intrinsic.Traits.GetTypicalVCompliances (); }
@@ -115,18 +122,21 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     }
 
 
+    [System.Xml.Serialization.XmlIgnore]
     public override IQualifiedDouble PowerCompliance
     {
       get { return GetPowerCompliance (); }
       set { SetPowerCompliance (value); }
     }
 
+    [System.Xml.Serialization.XmlIgnore]
     public override IQualifiedDouble[] PowerCompliances
     {
       get { return intrinsic.Traits.GetTypicalPowerCompliances (); }
     }
 
 
+    [System.Xml.Serialization.XmlIgnore]
     public Series Scale
     {
       get { return intrinsic.Scale; }

@@ -143,9 +143,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             get { return new PulsedSmuTraits(base.PrimTraits); }
         }
         /// <!--<inheritdoc/>-->
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble/*!*/ PulseBase {
             get { return GetPulseBase(); }
             set { SetPulseBase(value); }
+        }
+        /// <summary>The pulse base as a number, the form XmlSerializer keeps.</summary>
+        public double PulseBaseIO {
+            get { return primary.PulseBase; }
+            set { primary.PulseBase = value; }
         }
 
         /// <!--<inheritdoc />-->

@@ -29,6 +29,7 @@ public abstract class SmuPrimarySweepSetup: Setup, ISmuPrimarySweepSetup
 		get;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IDescriptor Locus
 		{
 		get;
@@ -40,6 +41,7 @@ public abstract class SmuPrimarySweepSetup: Setup, ISmuPrimarySweepSetup
 		get;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IDescriptor Scale
 		{
 		get;
@@ -51,34 +53,40 @@ public abstract class SmuPrimarySweepSetup: Setup, ISmuPrimarySweepSetup
 		get;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble Start
 		{
 		get;
 		set;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble[] Starts
 		{
 		get;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble Stop
 		{
 		get;
 		set;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble[] Stops
 		{
 		get;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble StepWidth
 		{
 		get;
 		set;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble[] StepWidths
 		{
 		get;
@@ -94,23 +102,27 @@ public abstract class SmuPrimarySweepSetup: Setup, ISmuPrimarySweepSetup
 		get;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble Compliance
 		{
 		get;
 		set;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble[] Compliances
 		{
 		get;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble PowerCompliance
 		{
 		get;
 		set;
 		}
 	/// <exclude/>
+	[System.Xml.Serialization.XmlIgnore]
 	public abstract DataModels.IQualifiedDouble[] PowerCompliances
 		{
 		get;

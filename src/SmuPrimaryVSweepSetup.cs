@@ -46,6 +46,43 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			this.synchronous.Bind(this.intrinsic);
 		}
 
+		/// <summary>
+		/// Creates a sweep of a virtual SMU, for XmlSerializer.
+		/// </summary>
+		public SmuPrimaryVSweepSetup() :
+			this(new NullSetupContext(), SmuDescriptor.CreateVirtual())
+		{
+		}
+
+		/// <summary>
+		/// The intrinsic holding the locus, scale, points and the primary and synchronous values,
+		/// for XmlSerializer; the setter stores a clone and binds the synchronous sweep to it.
+		/// </summary>
+		[System.Xml.Serialization.XmlElement(typeof(SmuVStaircaseSweepIntrinsic)), System.Xml.Serialization.XmlElement(typeof(SmuPrimVPulseSweepIntrinsic)), System.Xml.Serialization.XmlElement(typeof(SmuSyncVPulseSweepIntrinsic))]
+		public SmuVSweepIntrinsic IntrinsicIO
+		{
+			get { return this.intrinsic; }
+			set
+			{
+				this.intrinsic = (SmuVSweepIntrinsic)Verify.NotNull(value).Clone();
+				this.synchronous.Bind(this.intrinsic);
+			}
+		}
+
+		/// <summary>
+		/// The synchronous SMU and whether it is on, for XmlSerializer; the setter stores a clone
+		/// bound to the intrinsic.
+		/// </summary>
+		public SmuSynchronousVSweepSetup SynchronousIO
+		{
+			get { return this.synchronous; }
+			set
+			{
+				this.synchronous = (SmuSynchronousVSweepSetup)Verify.NotNull(value).Clone();
+				this.synchronous.Bind(this.intrinsic);
+			}
+		}
+
 		#endregion
 
 		#region SmuPrimarySweepSetup implementation
@@ -95,6 +132,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Single or double sweep.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IDescriptor Locus
 		{
 			get
@@ -121,6 +159,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Linear or logarithmic series; anything else selects the linear series.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IDescriptor Scale
 		{
 			get
@@ -147,6 +186,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The first value of the sweep, checked against the SMU when set.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Start
 		{
 			get
@@ -162,6 +202,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical start values of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] Starts
 		{
 			get
@@ -173,6 +214,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The last value of the sweep, checked against the SMU when set.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Stop
 		{
 			get
@@ -188,6 +230,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical stop values of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] Stops
 		{
 			get
@@ -201,6 +244,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// sets the number of points that increment gives. A logarithmic or single-point sweep
 		/// reports an invalid increment and ignores the setting.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble StepWidth
 		{
 			get
@@ -230,6 +274,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical increments of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] StepWidths
 		{
 			get
@@ -269,6 +314,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The compliance of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Compliance
 		{
 			get
@@ -284,6 +330,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical compliances of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] Compliances
 		{
 			get
@@ -295,6 +342,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The power compliance of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble PowerCompliance
 		{
 			get
@@ -310,6 +358,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical power compliances of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] PowerCompliances
 		{
 			get

@@ -56,6 +56,41 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			this.intrinsic = (SmuIBiasIntrinsic)x.intrinsic.Clone();
 		}
 
+		/// <summary>
+		/// Creates a sweep of a virtual SMU with the default values, for XmlSerializer.
+		/// </summary>
+		public SmuSecondaryISweepSetup() :
+			this(new NullSetupContext(), SmuDescriptor.CreateVirtual())
+		{
+		}
+
+		/// <summary>
+		/// The first value as a number, the form XmlSerializer keeps; checked at SetUp.
+		/// </summary>
+		public double StartIO
+		{
+			get { return this.start; }
+			set { this.start = value; }
+		}
+
+		/// <summary>
+		/// The increment as a number, the form XmlSerializer keeps; checked at SetUp.
+		/// </summary>
+		public double StepWidthIO
+		{
+			get { return this.stepWidth; }
+			set { this.stepWidth = value; }
+		}
+
+		/// <summary>
+		/// The compliance as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double ComplianceIO
+		{
+			get { return this.compliance; }
+			set { this.Compliance = new QualifiedDouble(value); }
+		}
+
 		#endregion
 
 		#region ISmuSecondarySweepSetup implementation
@@ -108,6 +143,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The first value of the sweep, checked against the SMU when set.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Start
 		{
 			get
@@ -128,6 +164,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical start values of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] Starts
 		{
 			get
@@ -154,6 +191,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// The current increment per step; a null value restores the default, an increment that
 		/// takes the last current out of the SMU's reach throws and leaves the sweep unchanged.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble StepWidth
 		{
 			get
@@ -174,6 +212,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical increments of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] StepWidths
 		{
 			get
@@ -206,6 +245,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The compliance of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Compliance
 		{
 			get
@@ -224,6 +264,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical compliances of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] Compliances
 		{
 			get
@@ -238,6 +279,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The power compliance of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble PowerCompliance
 		{
 			get
@@ -256,6 +298,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Typical power compliances of the SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] PowerCompliances
 		{
 			get

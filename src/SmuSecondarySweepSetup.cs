@@ -38,24 +38,32 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         public abstract String DatumName { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble  Start { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[]  Starts { get; }
 
         public abstract IQualifiedDouble  Stop { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble  StepWidth { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[]  StepWidths { get; }
 
         public abstract int Count { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble    Compliance { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[]  Compliances { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble    PowerCompliance { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[]  PowerCompliances { get; }
 
         public abstract void Inspect ();
@@ -107,6 +115,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 get {return SweepMode.LinearScale;}
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public virtual IQualifiedDouble StepCount {
                 get {
                 return new IntegralQualifiedDouble (Count);
@@ -117,6 +126,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble[] StepCounts {
                 get {return typicalStepCounts;}
         }

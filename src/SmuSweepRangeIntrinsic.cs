@@ -41,6 +41,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         public abstract ICommand[][] ToCommands(SweepMode mode, int step);
         public abstract ICommand[][] ToCommands(int outputNumber);
 
+        [System.Xml.Serialization.XmlIgnore]
         public Smu Smu
         {
             get
@@ -65,6 +66,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
         }
 
+        /// <summary>
+        /// The start as a number, the form XmlSerializer keeps.
+        /// </summary>
+        public double StartIO
+        {
+            get
+            { return this.GetStart().Value; }
+            set
+            { this.SetStart(new QualifiedDouble(value)); }
+        }
+
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Start
         {
             get
@@ -76,6 +89,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         protected abstract void SetStart(IQualifiedDouble value);
 
 
+        /// <summary>
+        /// The stop as a number, the form XmlSerializer keeps.
+        /// </summary>
+        public double StopIO
+        {
+            get
+            { return this.GetStop().Value; }
+            set
+            { this.SetStop(new QualifiedDouble(value)); }
+        }
+
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Stop
         {
             get
@@ -86,6 +111,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         protected abstract IQualifiedDouble GetStop();
         protected abstract void SetStop(IQualifiedDouble value);
 
+        /// <summary>
+        /// The compliance as a number, the form XmlSerializer keeps.
+        /// </summary>
+        public double ComplianceIO
+        {
+            get
+            { return this.GetCompliance().Value; }
+            set
+            { this.SetCompliance(new QualifiedDouble(value)); }
+        }
+
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Compliance
         {
             get
@@ -106,6 +143,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
         protected abstract double GetComplianceLimit();
 
+        /// <summary>
+        /// The power compliance as a number, the form XmlSerializer keeps.
+        /// </summary>
+        public double PowerComplianceIO
+        {
+            get
+            { return this.GetPowerCompliance().Value; }
+            set
+            { this.SetPowerCompliance(new QualifiedDouble(value)); }
+        }
+
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble PowerCompliance
         {
             get

@@ -49,16 +49,24 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         public abstract string DatumName { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble Start { get; set; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] Starts { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble Stop { get; set; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] Stops { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble Compliance { get; set; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] Compliances { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble PowerCompliance { get; set; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] PowerCompliances { get; }
 
         public abstract void Inspect(SweepMode mode);

@@ -118,10 +118,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
       }
     }
 
+    [System.Xml.Serialization.XmlIgnore]
     public DataModels.IQualifiedDouble PulseBase
     {
       get { return this.GetPulseBase(); }
       set { this.SetPulseBase(value); }
+    }
+
+    /// <summary>The pulse base as a number, the form XmlSerializer keeps.</summary>
+    public double PulseBaseIO
+    {
+      get { return this.primary.PulseBase; }
+      set { this.primary.PulseBase = value; }
     }
 
     public override object Clone()

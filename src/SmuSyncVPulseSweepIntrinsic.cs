@@ -67,7 +67,10 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		[System.Xml.Serialization.XmlIgnore]
 		public override SmuTraits SyncTraits { get { return new PulsedSmuTraits(base.SyncTraits); } }
 
+		[System.Xml.Serialization.XmlIgnore]
 		public Agilent.B1500.DataModels.IQualifiedDouble PulseBase { get { return GetPulseBase(); } set { SetPulseBase(value); } }
+		/// <summary>The pulse base as a number, the form XmlSerializer keeps.</summary>
+		public double PulseBaseIO { get { return primary.PulseBase; } set { primary.PulseBase = value; } }
 
 		public override object Clone()
 		{

@@ -16,6 +16,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		private SmuISweepIntrinsic intrinsic;
 
 		/// <summary>
+		/// Creates a disabled, unbound synchronous sweep, for XmlSerializer.
+		/// </summary>
+		public SmuSynchronousISweepSetup() :
+			this(new NullSetupContext())
+		{
+		}
+
+		/// <summary>
 		/// Creates a disabled synchronous sweep; the primary binds it to its intrinsic.
 		/// </summary>
 		public SmuSynchronousISweepSetup(ISetupContext context) :
@@ -52,6 +60,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The current added to Ratio times the primary current.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Offset
 		{
 			get
@@ -67,6 +76,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The factor applied to the primary current.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Ratio
 		{
 			get
@@ -104,6 +114,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// The voltage compliance of the synchronous SMU.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Compliance
 		{
 			get
@@ -228,7 +239,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// </summary>
 		protected override void SetSyncSmu(Smu smu)
 		{
-			this.intrinsic.SyncSmu = smu;
+			// Unbound (as XmlSerializer builds it) there is no intrinsic yet; Bind sets the SMU.
+			if (this.intrinsic != null) this.intrinsic.SyncSmu = smu;
 		}
 
 		private ISmuSyncISweepIntrinsic GetSync()

@@ -23,9 +23,11 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		public abstract String DatumName { get; }
 
 		/// <summary>The value added to Ratio times the primary value.</summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public abstract IQualifiedDouble Offset { get; set; }
 
 		/// <summary>The factor applied to the primary value.</summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public abstract IQualifiedDouble Ratio { get; set; }
 
 		/// <summary>The first source value, derived from the primary start.</summary>
@@ -35,6 +37,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		public abstract IQualifiedDouble Stop { get; }
 
 		/// <summary>The compliance of the synchronous SMU.</summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public abstract IQualifiedDouble Compliance { get; set; }
 
 		/// <summary>Adds the source and compliance data of the synchronous SMU.</summary>

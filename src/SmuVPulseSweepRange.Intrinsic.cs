@@ -105,12 +105,23 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			get	{ return new PulsedSmuTraits(base.Traits); }
 		}
 
+		[XmlIgnore]
 		public IQualifiedDouble PulseBase
 		{
 			get { return GetPulseBase(); }
 			set { SetPulseBase(value); }
 		}
 
+		/// <summary>
+		/// The pulse base as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double PulseBaseIO
+		{
+			get { return vs.PulseBase; }
+			set { vs.PulseBase = value; }
+		}
+
+		[XmlIgnore]
 		public SmuVsRanging Ranging
 		{
 			get { return GetRanging(); }

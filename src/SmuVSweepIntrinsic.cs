@@ -55,6 +55,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
 				}
 
 				#region SmuIntrinsic Memebels
+				[Xml::XmlIgnore]
 				public Smu PrimSmu {
 						get { return this.primSmu; }
 						// Null is refused here as well, keeping the non-null rule the constructor
@@ -62,6 +63,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
 						set { this.primSmu = Verify.NotNull(value); }
 				}
 
+				[Xml::XmlIgnore]
 				public Smu SyncSmu {
 						get { return this.syncSmu; }
 						set { this.syncSmu = Verify.NotNull(value); }
@@ -83,20 +85,24 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
 						get { return GetMode(); }
 				}
 
+				[Xml::XmlIgnore]
 				public IDescriptor Locus {
 						get { return GetLocus(); }
 						set { SetLocus(value); }
 				}
 
+				[Xml::XmlIgnore]
 				public IDescriptorSet Loci {
 						get { return TelbeTo.Intrinsics.SweepMode.Loci; }
 				}
 
+				[Xml::XmlElement(typeof(Decadal10Series)), Xml::XmlElement(typeof(LinearSeries))]
 				public Series Scale {
 						get { return GetScale(); }
 						set { SetScale(value); }
 				}
 
+				[Xml::XmlIgnore]
 				public SeriesSet Scales {
 						get { return GetScales(); }
 				}
@@ -104,6 +110,55 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
 				public int Step {
 						get { return GetStep(); }
 						set { SetStep(value); }
+				}
+
+				/// <summary>
+				/// The locus, the primary and the sync values as codes and numbers, the forms
+				/// XmlSerializer keeps; the sync offset and ratio are stored as they are.
+				/// </summary>
+				public int LocusCode {
+						get { return GetMode().Code; }
+						set { SetLocus(TelbeTo.Intrinsics.SweepMode.Decode(value).Locus); }
+				}
+
+				public double PrimStartIO {
+						get { return GetPrimStart().Value; }
+						set { SetPrimStart(new QualifiedDouble(value)); }
+				}
+
+				public double PrimStopIO {
+						get { return GetPrimStop().Value; }
+						set { SetPrimStop(new QualifiedDouble(value)); }
+				}
+
+				public double PrimComplianceIO {
+						get { return GetPrimCompliance().Value; }
+						set { SetPrimCompliance(new QualifiedDouble(value)); }
+				}
+
+				public double PrimPowerComplianceIO {
+						get { return GetPrimPowerCompliance().Value; }
+						set { SetPrimPowerCompliance(new QualifiedDouble(value)); }
+				}
+
+				public double SyncOffsetIO {
+						get { return this.offset; }
+						set { this.offset = value; }
+				}
+
+				public double SyncRatioIO {
+						get { return this.ratio; }
+						set { this.ratio = value; }
+				}
+
+				public double SyncComplianceIO {
+						get { return GetSyncCompliance().Value; }
+						set { SetSyncCompliance(new QualifiedDouble(value)); }
+				}
+
+				public double SyncPowerComplianceIO {
+						get { return GetSyncPowerCompliance().Value; }
+						set { SetSyncPowerCompliance(new QualifiedDouble(value)); }
 				}
 
 				public int SampleCount {

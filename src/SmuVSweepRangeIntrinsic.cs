@@ -115,6 +115,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get/set the sweep ranging.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public SmuVsRanging Ranging
         {
             get

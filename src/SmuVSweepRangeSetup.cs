@@ -61,6 +61,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get a copy of the intrinsic object of the setup.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlElement(typeof(SmuVSweepRangeIntrinsic)), System.Xml.Serialization.XmlElement(typeof(SmuVPulseSweepRangeIntrinsic))]
         public SmuSweepRangeIntrinsic IntrinsicIO
         {
             get
@@ -111,6 +112,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get the sweep start value/ranging.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble Start
         {
             get
@@ -127,6 +129,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get available start values/rangings.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[] Starts
         {
             get
@@ -139,6 +142,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get the sweep stop value/ranging.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble Stop
         {
             get
@@ -155,6 +159,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get available stop values/rangings.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[] Stops
         {
             get
@@ -167,6 +172,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get the sweep compliance value/resolution.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble Compliance
         {
             get
@@ -183,6 +189,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get available sweep compliances.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[] Compliances
         {
             get
@@ -207,6 +214,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get the sweep power compliance value.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble PowerCompliance
         {
             get
@@ -223,6 +231,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// Get available power compliances.
         /// </summary>
         ///
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[] PowerCompliances
         {
             get
