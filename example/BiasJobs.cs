@@ -73,22 +73,43 @@ namespace Example
 		/// </summary>
 		private static void RunBias()
 		{
+			MeasureBias(session.Context, BuildBias(session.Context));
+		}
+
+		/// <summary>
+		/// Builds the bias setup of the SMUs from the values given on the command line.
+		/// </summary>
+		private static MultiChannelBiasSetup BuildBias(SetupContext context)
+		{
 			List<SmuDescriptor> smus = Smus();
-			MultiChannelPortSetup ports = new MultiChannelPortSetup(session.Context);
-			MultiChannelBiasSetup bias = new MultiChannelBiasSetup(session.Context);
-			IvSweepMonitorSetup monitor = new IvSweepMonitorSetup(session.Context);
+			MultiChannelBiasSetup bias = new MultiChannelBiasSetup(context);
 			for (int k = 1; k <= smus.Count; k++)
 			{
 				SmuDescriptor smu = smus[k - 1];
-				ports.Add(smu);
 				SmuIvBiasSetup item = (SmuIvBiasSetup)bias.Sequence.Add(smu);
 				bool voltage = Text("mode" + k, "V").ToUpperInvariant() == "V";
 				item.Effective = voltage ? SmuIvBiasSetup.SetupSwitch.VBias : SmuIvBiasSetup.SetupSwitch.IBias;
 				item.Bias.Source = new FullScaleQualifiedDouble(Number("source" + k, k));
 				item.Bias.Compliance = new FullScaleQualifiedDouble(Number("compliance" + k, voltage ? 0.1 : 20));
 				Console.WriteLine(smu + ": " + item.SourceMode + " source " + Show(item.Bias.Source) + ", compliance " + Show(item.Bias.Compliance));
-				SmuIvMonitorSetup watch = (SmuIvMonitorSetup)monitor.Sequence.Add(smu);
-				watch.Effective = voltage ? SmuIvMonitorSetup.SetupSwitch.IMonitor : SmuIvMonitorSetup.SetupSwitch.VMonitor;
+			}
+			return bias;
+		}
+
+		/// <summary>
+		/// Turns on the ports of the biased SMUs, sets the bias up and reads back the compliance
+		/// side of every channel.
+		/// </summary>
+		private static void MeasureBias(SetupContext context, MultiChannelBiasSetup bias)
+		{
+			MultiChannelPortSetup ports = new MultiChannelPortSetup(context);
+			IvSweepMonitorSetup monitor = new IvSweepMonitorSetup(context);
+			for (int i = 0; i < bias.Sequence.Count; i++)
+			{
+				SmuIvBiasSetup item = (SmuIvBiasSetup)bias.Sequence[i];
+				ports.Add(item.SmuDscr);
+				SmuIvMonitorSetup watch = (SmuIvMonitorSetup)monitor.Sequence.Add(item.SmuDscr);
+				watch.Effective = item.Effective == SmuIvBiasSetup.SetupSwitch.VBias ? SmuIvMonitorSetup.SetupSwitch.IMonitor : SmuIvMonitorSetup.SetupSwitch.VMonitor;
 			}
 			ports.SetUp();
 			bias.SetUp();

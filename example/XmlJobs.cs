@@ -30,6 +30,9 @@ namespace Example
 				case "multisweep":
 					setup = BuildMultisweep(session.Context);
 					break;
+				case "bias":
+					setup = BuildBias(session.Context);
+					break;
 				default:
 					throw new ArgumentException("no setup of kind " + kind);
 			}
@@ -66,6 +69,9 @@ namespace Example
 					break;
 				case "multisweep":
 					MeasureMultisweep(context, (MultiChannelIvSweepSourceSetup)setup);
+					break;
+				case "bias":
+					MeasureBias(context, (MultiChannelBiasSetup)setup);
 					break;
 			}
 		}

@@ -49,6 +49,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public GenericService.ResourceDescriptor ResDscr
         {
             get

@@ -76,6 +76,23 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			}
 		}
 
+		/// <summary>
+		/// The serialized form of the sequence. Setting it replaces the whole sequence; the new
+		/// one is not preset here.
+		/// </summary>
+		[System.Xml.Serialization.XmlArrayItem( typeof(SmuIvBiasSetup) )]
+		public virtual ChannelUnitBiasSetup[] SetupSequenceIO
+		{
+			get
+			{
+				return sequence.ToArray() ;
+			}
+			set
+			{
+				sequence = new BiasSetupSequence( value ) ;
+			}
+		}
+
 		public override object Clone()
 		{
 			return new MultiChannelBiasSetup( this ) ;

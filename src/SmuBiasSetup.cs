@@ -71,6 +71,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// </summary>
 		/// <value>The base value expressed as a <see cref="DataModels.IQualifiedDouble">IQualifiedDouble</see>.</value>
 		/// <returns>The base value the SMU returns.</returns>
+		[System.Xml.Serialization.XmlIgnore]
 		public abstract IQualifiedDouble Base { get; set; }
 
 		/// <summary>
@@ -78,6 +79,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// </summary>
 		/// <value>The result value as a qualified double.</value>
 		/// <returns>The result value the SMU returns.</returns>
+		[System.Xml.Serialization.XmlIgnore]
 		public abstract IQualifiedDouble Source { get; set; }
 
 		/// <summary>
@@ -85,6 +87,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// </summary>
 		/// <value>The result value as a qualified double.</value>
 		/// <returns>The result value the SMU returns.</returns>
+		[System.Xml.Serialization.XmlIgnore]
 		public abstract IQualifiedDouble Compliance { get; set; }
 
 		/// <summary>

@@ -21,6 +21,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Gets or sets the resource to be configured.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public Smu Smu
 		{
 			get { return smu; }
@@ -51,6 +52,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Gets or sets current range of the intstance.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public SmuIsRanging Ranging
 		{
 			get { return GetRanging (); }
@@ -61,6 +63,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Gets the enumerators of the current range.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public SmuIsRangingSet Rangings
 		{
 			get { return GetRangings (); }
@@ -69,6 +72,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Gets or sets the output of the subject.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public IQualifiedDouble Source
 		{
 			get { return GetSource (); }
@@ -77,13 +81,32 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 		/// <summary>
+		/// The source as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double SourceIO
+		{
+			get { return GetSource ().Value; }
+			set { SetSource (new QualifiedDouble (value)); }
+		}
+
+		/// <summary>
 		/// Gets or sets the compliance of the subject.
 		/// </summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public IQualifiedDouble Compliance
 		{
 			get { return GetCompliance (); }
 
 			set { SetCompliance (value); }
+		}
+
+		/// <summary>
+		/// The compliance as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double ComplianceIO
+		{
+			get { return GetCompliance ().Value; }
+			set { SetCompliance (new QualifiedDouble (value)); }
 		}
 
 		/// <summary>

@@ -54,10 +54,20 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         {
             get { return new PulsedSmuTraits(base.Traits); }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble PulseBase
         {
             get { return GetPulseBase(); }
             set { SetPulseBase(value); }
+        }
+
+        /// <summary>
+        /// Gets or sets the pulse base as a number, the form XmlSerializer keeps.
+        /// </summary>
+        public double PulseBaseIO
+        {
+            get { return pi.PulseBase; }
+            set { pi.PulseBase = value; }
         }
 
         public override Object Clone()

@@ -69,10 +69,20 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// <summary>
         /// Gets or sets the sampling base level.
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Base
         {
             get { return GetBase();  }
             set {        SetBase(value); }
+        }
+
+        /// <summary>
+        /// Gets or sets the sampling base level as a number, the form XmlSerializer keeps.
+        /// </summary>
+        public double BaseIO
+        {
+            get { return cs.StepBase; }
+            set { cs.StepBase = value; }
         }
 
         /// <summary>

@@ -117,6 +117,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     }
 
 
+    [System.Xml.Serialization.XmlIgnore]
     public IDescriptor SourceMode
     {
       get { return GetEffectiveBias ().SourceMode; }
@@ -134,6 +135,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
       get { return GetEffectiveBias (); }
     }
 
+    [System.Xml.Serialization.XmlIgnore]
     public SmuBiasSetup Bias
     {
       get { return GetEffectiveBias (); }
@@ -158,6 +160,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
       get { return this.iBias; }
     }
 
+    /// <summary>
+    /// The current bias for XmlSerializer; the setter stores a clone.
+    /// </summary>
+    public virtual SmuIBiasSetup IBiasIO
+    {
+      get { return this.iBias; }
+      set { this.iBias = (SmuIBiasSetup) Verify.NotNull (value).Clone (); }
+    }
+
 
     ISmuVBiasSetup ISmuIvBiasSetup.VBias
     {
@@ -167,6 +178,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     public SmuVBiasSetup VBias
     {
       get { return this.vBias; }
+    }
+
+    /// <summary>
+    /// The voltage bias for XmlSerializer; the setter stores a clone.
+    /// </summary>
+    public virtual SmuVBiasSetup VBiasIO
+    {
+      get { return this.vBias; }
+      set { this.vBias = (SmuVBiasSetup) Verify.NotNull (value).Clone (); }
     }
 
 

@@ -43,6 +43,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 
 		Smu smu;
+		[System.Xml.Serialization.XmlIgnore]
 		public Smu Smu
 		{
 			get
@@ -65,6 +66,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 
+		[System.Xml.Serialization.XmlIgnore]
 		public Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVsRanging Ranging
 		{
 			get
@@ -80,6 +82,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		protected abstract void SetRanging(Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVsRanging value);
 
 
+		[System.Xml.Serialization.XmlIgnore]
 		public Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVsRangingSet Rangings
 		{
 			get
@@ -90,6 +93,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		protected abstract Agilent.B1500.Instrumentation.Models.TelbeTo.Intrinsics.SmuVsRangingSet GetRangings();
 
 
+		[System.Xml.Serialization.XmlIgnore]
 		public IQualifiedDouble Source
 		{
 			get
@@ -101,10 +105,20 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				SetSource(value);
 			}
 		}
+
+		/// <summary>
+		/// The source as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double SourceIO
+		{
+			get { return GetSource().Value; }
+			set { SetSource(new QualifiedDouble(value)); }
+		}
 		protected abstract IQualifiedDouble GetSource();
 		protected abstract void SetSource(IQualifiedDouble value);
 
 
+		[System.Xml.Serialization.XmlIgnore]
 		public IQualifiedDouble Compliance
 		{
 			get
@@ -115,6 +129,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			{
 				SetCompliance(value);
 			}
+		}
+
+		/// <summary>
+		/// The compliance as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double ComplianceIO
+		{
+			get { return GetCompliance().Value; }
+			set { SetCompliance(new QualifiedDouble(value)); }
 		}
 		protected abstract IQualifiedDouble GetCompliance();
 		protected abstract void SetCompliance(IQualifiedDouble value);
@@ -342,6 +365,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			}
 		}
 
+		[XmlIgnore]
 		public override IQualifiedDouble Base
 		{
 			get
@@ -355,6 +379,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 
+		[XmlIgnore]
 		public IQualifiedDouble[] Bases
 		{
 			get
@@ -364,6 +389,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 
+		[XmlIgnore]
 		public override IQualifiedDouble Source
 		{
 			get
@@ -380,6 +406,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 
+		[XmlIgnore]
 		public IQualifiedDouble[] Sources
 		{
 			get
@@ -393,6 +420,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 
+		[XmlIgnore]
 		public override IQualifiedDouble Compliance
 		{
 			get
@@ -409,6 +437,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 
+		[XmlIgnore]
 		public IQualifiedDouble[] Compliances
 		{
 			get

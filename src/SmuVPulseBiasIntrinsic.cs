@@ -130,6 +130,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 		/// <summary><see cref="DataModels.IQualifiedDouble" /> for pulse base voltage</summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public Qd PulseBase
 		{
 			get
@@ -140,6 +141,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			{
 				this.SetPulseBase(value);
 			}
+		}
+
+		/// <summary>
+		/// The pulse base voltage as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double PulseBaseIO
+		{
+			get { return this.pv.PulseBase; }
+			set { this.pv.PulseBase = value; }
 		}
 
 		#endregion

@@ -114,6 +114,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		#region SmuVPulseBiasIntrinsic Members
 
 		/// <summary><see cref="DataModels.IQualifiedDouble" /> for pulse base voltage</summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public Qd PulseBase
 		{
 			get
@@ -124,6 +125,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			{
 				this.SetPulseBase(value);
 			}
+		}
+
+		/// <summary>
+		/// The pulse base voltage as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double PulseBaseIO
+		{
+			get { return this.pv.PulseBase; }
+			set { this.pv.PulseBase = value; }
 		}
 
 		#endregion

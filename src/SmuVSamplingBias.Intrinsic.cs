@@ -73,10 +73,20 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			vs = x.vs;
 		}
 
+		[System.Xml.Serialization.XmlIgnore]
 		public IQualifiedDouble Base
 		{
 			get { return GetBase(); }
 			set { SetBase(value); }
+		}
+
+		/// <summary>
+		/// The sampling base level as a number, the form XmlSerializer keeps.
+		/// </summary>
+		public double BaseIO
+		{
+			get { return vs.StepBase; }
+			set { vs.StepBase = value; }
 		}
 
 		public override object Clone()
