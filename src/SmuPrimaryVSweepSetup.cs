@@ -516,6 +516,21 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 		/// <summary>
+		/// Links the pulse setup of a one-SMU pulsed sweep the same way, which enables it.
+		/// </summary>
+		public bool Associate(SmuVPulseSetup setup)
+		{
+			Throw.ForNull(setup);
+			ISmuVPulseIntrinsic pulse = this.intrinsic as ISmuVPulseIntrinsic;
+			if (pulse == null || !setup.SmuDscr.Equals(this.SynchronousPulsed ? this.synchronous.SmuDscr : this.smuDscr))
+			{
+				return false;
+			}
+			setup.Associate(pulse);
+			return true;
+		}
+
+		/// <summary>
 		/// Associates the bias setup of the same SMU, which SetUp gives the hold voltage.
 		/// </summary>
 		public void Associate(SmuVBiasSetup bias)
