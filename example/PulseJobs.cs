@@ -148,7 +148,7 @@ namespace Example
 			ports.SetUp();
 			bias.SetUp();
 			pulse.SetUp();
-			return TriggerAndRead(context, bias, monitor, monitor.Sequence, adc, delegate { monitor.ApplyTriggerCount(1); new IvSweepTimingSetup(context).ApplyTo(bias, monitor, pulse, adc); });
+			return TriggerAndRead(context, bias, monitor, adc, delegate { monitor.ApplyTriggerCount(1); new IvSweepTimingSetup(context).ApplyTo(bias, monitor, pulse, adc); });
 		}
 
 		/// <summary>
@@ -192,7 +192,7 @@ namespace Example
 			ports.SetUp();
 			bias.SetUp();
 			pulse.SetUp();
-			return TriggerAndRead(context, bias, monitor, monitor.Sequence, adc, delegate { monitor.ApplyTriggerCount(1); new IvSweepTimingSetup(context).ApplyTo(bias, monitor, pulse, adc); });
+			return TriggerAndRead(context, bias, monitor, adc, delegate { monitor.ApplyTriggerCount(1); new IvSweepTimingSetup(context).ApplyTo(bias, monitor, pulse, adc); });
 		}
 
 		/// <summary>
@@ -200,17 +200,17 @@ namespace Example
 		/// the monitor's and apply the timing, triggers once and reads the measured data the bias
 		/// setups name; prints and returns it.
 		/// </summary>
-		private static IQualifiedDouble[] TriggerAndRead(ISetupContext context, MultiChannelBiasSetup bias, MultiChannelMonitorSetup monitor, MonitorSetupSequence monitored, AdcSetup adc, Action countAndTime)
+		private static IQualifiedDouble[] TriggerAndRead(ISetupContext context, MultiChannelBiasSetup bias, MultiChannelMonitorSetup monitor, AdcSetup adc, Action countAndTime)
 		{
 			DatumDescriptorSet data = new DatumDescriptorSet();
 			bias.CollectData(data);
 			DataFmtIEEE754Reader reader = (DataFmtIEEE754Reader)monitor.SelectData(data);
 			monitor.SetUp();
-			adc.SetMonitorChannels(monitored.GetMonitoredChannels());
+			adc.SetMonitorChannels(monitor.Sequence.GetMonitoredChannels());
 			adc.SetUp();
 			bias.ApplyTriggerCount(1);
 			countAndTime();
-			new InternalTrigger(context).Trigger(true, bias.CollectChannels(), monitored.GetMonitoredChannels());
+			new InternalTrigger(context).Trigger(true, bias.CollectChannels(), monitor.Sequence.GetMonitoredChannels());
 			IQualifiedDouble[] values = new IQualifiedDouble[reader.DatumDscrs.Count];
 			reader.Read(5000, values, 0);
 			for (int i = 0; i < values.Length; i++)
