@@ -27,12 +27,21 @@ namespace Example
 		private static void RunMultiPulse()
 		{
 			SmuDescriptorSet smus = session.Configuration.Map.GetSmuDescriptors();
+			MeasureMultiPulse(session.Context, smus, MultiPulseChannels(smus), Number("compliance", 0.01), Number("period", 0.01), Number("mdelay", 0), Number("averaging", 1));
+		}
+
+		/// <summary>
+		/// The rows of the multi-channel pulse given on the command line: base, peak, delay and
+		/// width of each SMU.
+		/// </summary>
+		private static double[][] MultiPulseChannels(SmuDescriptorSet smus)
+		{
 			double[][] channels = new double[smus.Count][];
 			for (int n = 1; n <= smus.Count; n++)
 			{
 				channels[n - 1] = new double[] { Number("base" + n, 0.5), Number("peak" + n, n), Number("delay" + n, 0), Number("width" + n, 0.002) };
 			}
-			MeasureMultiPulse(session.Context, smus, channels, Number("compliance", 0.01), Number("period", 0.01), Number("mdelay", 0), Number("averaging", 1));
+			return channels;
 		}
 
 		/// <summary>
@@ -159,17 +168,26 @@ namespace Example
 		/// </summary>
 		public static IQualifiedDouble[] MeasureMultiPulse(ISetupContext context, SmuDescriptorSet smus, double[][] channels, double compliance, double period, double measurementDelay, double averaging)
 		{
-			MultiChannelPortSetup ports = new MultiChannelPortSetup(context);
-			MultiChannelBiasSetup bias = new MultiChannelBiasSetup(context);
-			MultiChannelIvPulseSetup pulse = new MultiChannelIvPulseSetup(context);
-			MultiChannelIvSweepMonitorSetup monitor = new MultiChannelIvSweepMonitorSetup(context);
-			monitor.Mode = MultiChannelIvSweepMonitorSetup.Modes.Pulsed;
+			MultiChannelBiasSetup bias;
+			MultiChannelIvPulseSetup pulse;
+			BuildMultiPulse(context, smus, channels, compliance, period, measurementDelay, averaging, out bias, out pulse);
+			return MeasureMultiPulse(context, bias, pulse);
+		}
+
+		/// <summary>
+		/// Builds the setups of a multi-channel voltage pulse: per SMU the multi-channel pulsed
+		/// bias (peak, compliance) and its pulse channel (base, delay, width: one row of channels
+		/// each), and the shared period, measurement delay and averaging count.
+		/// </summary>
+		public static void BuildMultiPulse(ISetupContext context, SmuDescriptorSet smus, double[][] channels, double compliance, double period, double measurementDelay, double averaging, out MultiChannelBiasSetup bias, out MultiChannelIvPulseSetup pulse)
+		{
+			bias = new MultiChannelBiasSetup(context);
+			pulse = new MultiChannelIvPulseSetup(context);
 			pulse.Period = new FullScaleQualifiedDouble(period);
 			pulse.MeasurementDelayTime = new FullScaleQualifiedDouble(measurementDelay);
 			pulse.PulseAveragingCount = new FullScaleQualifiedDouble(averaging);
 			for (int i = 0; i < smus.Count; i++)
 			{
-				ports.Add(smus[i]);
 				SmuIvBiasSetup source = (SmuIvBiasSetup)bias.Sequence.Add(smus[i]);
 				source.Effective = SmuIvBiasSetup.SetupSwitch.VBias;
 				source.VBias.MultiChannelPulsed = true;
@@ -181,8 +199,27 @@ namespace Example
 				channel.Pulse.PulseBase = new FullScaleQualifiedDouble(channels[i][0]);
 				channel.Pulse.DelayTime = new FullScaleQualifiedDouble(channels[i][2]);
 				channel.Pulse.Duration = new FullScaleQualifiedDouble(channels[i][3]);
-				monitor.Sequence.Add(smus[i]);
-				Console.WriteLine(smus[i] + ": " + Show(channel.Pulse.PulseBase) + " -> " + Show(source.VBias.Source) + " V, delay " + Show(channel.Pulse.DelayTime) + " s, width " + Show(channel.Pulse.Duration) + " s");
+			}
+		}
+
+		/// <summary>
+		/// Runs a multi-channel voltage pulse as a host does: per biased SMU the port, the pulse
+		/// channel of its SMU associated with it, the pulsed monitor; both timing inspectors,
+		/// timing and trigger; prints and returns what was read.
+		/// </summary>
+		public static IQualifiedDouble[] MeasureMultiPulse(ISetupContext context, MultiChannelBiasSetup bias, MultiChannelIvPulseSetup pulse)
+		{
+			MultiChannelPortSetup ports = new MultiChannelPortSetup(context);
+			MultiChannelIvSweepMonitorSetup monitor = new MultiChannelIvSweepMonitorSetup(context);
+			monitor.Mode = MultiChannelIvSweepMonitorSetup.Modes.Pulsed;
+			for (int i = 0; i < bias.Sequence.Count; i++)
+			{
+				SmuIvBiasSetup source = (SmuIvBiasSetup)bias.Sequence[i];
+				SmuIvPulseChannelSetup channel = pulse.Sequence[pulse.Sequence.IndexOf(source.SmuDscr)];
+				ports.Add(source.SmuDscr);
+				source.VBias.Associate((SmuVPulseChannelSetup)channel.Pulse);
+				monitor.Sequence.Add(source.SmuDscr);
+				Console.WriteLine(source.SmuDscr + ": " + Show(channel.Pulse.PulseBase) + " -> " + Show(source.VBias.Source) + " V, delay " + Show(channel.Pulse.DelayTime) + " s, width " + Show(channel.Pulse.Duration) + " s");
 			}
 			AdcSetup adc = new AdcSetup(context);
 			SmuPulsePeakTimingInspector.Inspect(context, pulse);

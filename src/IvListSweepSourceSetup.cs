@@ -21,6 +21,11 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         #region ctor
 
+        public IvListSweepSourceSetup()
+            : this(new NullSetupContext(), SmuDescriptor.CreateVirtual())
+        {
+        }
+
         /// <summary>
         /// A null secondary SMU is rejected before any part is built.
         /// </summary>

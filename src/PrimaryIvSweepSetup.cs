@@ -102,32 +102,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			get { return this.sweepCondition.GetConditions(GetEffectiveSweep().PowerCompliant); }
 		}
 
-		/// <summary>
-		/// The stop condition by name, the form XmlSerializer keeps.
-		/// </summary>
-		public string StopConditionIO
-		{
-			get { return this.StopCondition.Name; }
-			set { this.StopCondition = SweepCondition.FindStopCondition(value); }
-		}
+		/// <summary>The stop condition by name, the form XmlSerializer keeps.</summary>
+		public string StopConditionIO { get { return this.StopCondition.Name; } set { this.StopCondition = SweepCondition.FindStopCondition(value); } }
 
-		/// <summary>
-		/// The current sweep for XmlSerializer; the setter stores a clone.
-		/// </summary>
-		public SmuPrimaryISweepSetup ISweepIO
-		{
-			get { return this.iSweep; }
-			set { this.iSweep = (SmuPrimaryISweepSetup)Verify.NotNull(value).Clone(); }
-		}
+		/// <summary>The current sweep for XmlSerializer; the setter stores a clone.</summary>
+		public SmuPrimaryISweepSetup ISweepIO { get { return this.iSweep; } set { this.iSweep = (SmuPrimaryISweepSetup)Verify.NotNull(value).Clone(); } }
 
-		/// <summary>
-		/// The voltage sweep for XmlSerializer; the setter stores a clone.
-		/// </summary>
-		public SmuPrimaryVSweepSetup VSweepIO
-		{
-			get { return this.vSweep; }
-			set { this.vSweep = (SmuPrimaryVSweepSetup)Verify.NotNull(value).Clone(); }
-		}
+		/// <summary>The voltage sweep for XmlSerializer; the setter stores a clone.</summary>
+		public SmuPrimaryVSweepSetup VSweepIO { get { return this.vSweep; } set { this.vSweep = (SmuPrimaryVSweepSetup)Verify.NotNull(value).Clone(); } }
 
 		#endregion
 

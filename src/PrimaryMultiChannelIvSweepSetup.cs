@@ -254,13 +254,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
       get { return sweepCondition.GetConditions(PowerCompliant); }
     }
 
-    /// <summary>
-    /// The stop condition by name, the form XmlSerializer keeps.
-    /// </summary>
-    public string StopConditionIO {
-      get { return StopCondition.Name; }
-      set { StopCondition = SweepCondition.FindStopCondition(value); }
-    }
+    /// <summary>The stop condition by name, the form XmlSerializer keeps.</summary>
+    public string StopConditionIO { get { return StopCondition.Name; } set { StopCondition = SweepCondition.FindStopCondition(value); } }
 
     /// <summary>
     /// 以降の出力設定を取得または設定する。
@@ -281,13 +276,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
       get { return Intrinsics.PostSweepOutput.Set; }
     }
 
-    /// <summary>
-    /// The output after the sweep by name, the form XmlSerializer keeps.
-    /// </summary>
-    public string PostOutputIO {
-      get { return PostOutput.Name; }
-      set { PostOutput = DescriptorFinder.Find(value, PostOutputs); }
-    }
+    /// <summary>The output after the sweep by name, the form XmlSerializer keeps.</summary>
+    public string PostOutputIO { get { return PostOutput.Name; } set { PostOutput = DescriptorFinder.Find(value, PostOutputs); } }
 
     /// <summary>
     /// ビアス保持オプションを取得または設定する。

@@ -102,14 +102,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			get{ return this.iSweep; }
 		}
 
-		/// <summary>
-		/// The current sweep for XmlSerializer; the setter stores a clone.
-		/// </summary>
-		public virtual SmuSecondaryISweepSetup ISweepIO
-		{
-			get { return this.iSweep; }
-			set { this.iSweep = (SmuSecondaryISweepSetup)Verify.NotNull(value).Clone(); }
-		}
+		/// <summary>The current sweep for XmlSerializer; the setter stores a clone.</summary>
+		public virtual SmuSecondaryISweepSetup ISweepIO { get { return this.iSweep; } set { this.iSweep = (SmuSecondaryISweepSetup)Verify.NotNull(value).Clone(); } }
 
 		ISmuSecondaryVSweepSetup ISecondaryIvSweepSetup.VSweep
 		{
@@ -121,14 +115,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			get{ return this.vSweep; }
 		}
 
-		/// <summary>
-		/// The voltage sweep for XmlSerializer; the setter stores a clone.
-		/// </summary>
-		public virtual SmuSecondaryVSweepSetup VSweepIO
-		{
-			get { return this.vSweep; }
-			set { this.vSweep = (SmuSecondaryVSweepSetup)Verify.NotNull(value).Clone(); }
-		}
+		/// <summary>The voltage sweep for XmlSerializer; the setter stores a clone.</summary>
+		public virtual SmuSecondaryVSweepSetup VSweepIO { get { return this.vSweep; } set { this.vSweep = (SmuSecondaryVSweepSetup)Verify.NotNull(value).Clone(); } }
 
 		// ●メソッド
 		public override object Clone()

@@ -80,14 +80,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			set { SetSource (value); }
 		}
 
-		/// <summary>
-		/// The source as a number, the form XmlSerializer keeps.
-		/// </summary>
-		public double SourceIO
-		{
-			get { return GetSource ().Value; }
-			set { SetSource (new QualifiedDouble (value)); }
-		}
+		/// <summary>The source as a number, the form XmlSerializer keeps.</summary>
+		public double SourceIO { get { return GetSource ().Value; } set { SetSource (new QualifiedDouble (value)); } }
 
 		/// <summary>
 		/// Gets or sets the compliance of the subject.
@@ -100,14 +94,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			set { SetCompliance (value); }
 		}
 
-		/// <summary>
-		/// The compliance as a number, the form XmlSerializer keeps.
-		/// </summary>
-		public double ComplianceIO
-		{
-			get { return GetCompliance ().Value; }
-			set { SetCompliance (new QualifiedDouble (value)); }
-		}
+		/// <summary>The compliance as a number, the form XmlSerializer keeps.</summary>
+		public double ComplianceIO { get { return GetCompliance ().Value; } set { SetCompliance (new QualifiedDouble (value)); } }
 
 		/// <summary>
 		/// Gets the compliance limit.

@@ -62,14 +62,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             set { SetPulseBase(value); }
         }
 
-        /// <summary>
-        /// Gets or sets the pulse base as a number, the form XmlSerializer keeps.
-        /// </summary>
-        public double PulseBaseIO
-        {
-            get { return pi.PulseBase; }
-            set { pi.PulseBase = value; }
-        }
+        /// <summary>Gets or sets the pulse base as a number, the form XmlSerializer keeps.</summary>
+        public double PulseBaseIO { get { return pi.PulseBase; } set { pi.PulseBase = value; } }
 
         public override Object Clone()
         {

@@ -99,14 +99,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             set {        SetPulseBase(value); }
         }
 
-        /// <summary>
-        /// Gets or sets the initial pulse level as a number, the form XmlSerializer keeps.
-        /// </summary>
-        public double PulseBaseIO
-        {
-            get { return cs.PulseBase; }
-            set {        cs.PulseBase = value; }
-        }
+        /// <summary>Gets or sets the initial pulse level as a number, the form XmlSerializer keeps.</summary>
+        public double PulseBaseIO { get { return cs.PulseBase; } set { cs.PulseBase = value; } }
 
         /// <summary>
         /// Gets or sets the SMU current ranging type.

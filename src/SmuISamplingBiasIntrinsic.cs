@@ -76,14 +76,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             set {        SetBase(value); }
         }
 
-        /// <summary>
-        /// Gets or sets the sampling base level as a number, the form XmlSerializer keeps.
-        /// </summary>
-        public double BaseIO
-        {
-            get { return cs.StepBase; }
-            set { cs.StepBase = value; }
-        }
+        /// <summary>Gets or sets the sampling base level as a number, the form XmlSerializer keeps.</summary>
+        public double BaseIO { get { return cs.StepBase; } set { cs.StepBase = value; } }
 
         /// <summary>
         /// Return a copy of the itself.

@@ -116,50 +116,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
         /// The locus, the primary and the sync values as codes and numbers, the forms
         /// XmlSerializer keeps; the sync offset and ratio are stored as they are.
         /// </summary>
-        public int LocusCode {
-            get { return GetMode().Code; }
-            set { SetLocus(SweepMode.Decode(value).Locus); }
-        }
-
-        public double PrimStartIO {
-            get { return GetPrimStart().Value; }
-            set { SetPrimStart(new QualifiedDouble(value)); }
-        }
-
-        public double PrimStopIO {
-            get { return GetPrimStop().Value; }
-            set { SetPrimStop(new QualifiedDouble(value)); }
-        }
-
-        public double PrimComplianceIO {
-            get { return GetPrimCompliance().Value; }
-            set { SetPrimCompliance(new QualifiedDouble(value)); }
-        }
-
-        public double PrimPowerComplianceIO {
-            get { return GetPrimPowerCompliance().Value; }
-            set { SetPrimPowerCompliance(new QualifiedDouble(value)); }
-        }
-
-        public double SyncOffsetIO {
-            get { return this.offset; }
-            set { this.offset = value; }
-        }
-
-        public double SyncRatioIO {
-            get { return this.ratio; }
-            set { this.ratio = value; }
-        }
-
-        public double SyncComplianceIO {
-            get { return GetSyncCompliance().Value; }
-            set { SetSyncCompliance(new QualifiedDouble(value)); }
-        }
-
-        public double SyncPowerComplianceIO {
-            get { return GetSyncPowerCompliance().Value; }
-            set { SetSyncPowerCompliance(new QualifiedDouble(value)); }
-        }
+        public int LocusCode { get { return GetMode().Code; } set { SetLocus(SweepMode.Decode(value).Locus); } }
+        public double PrimStartIO { get { return GetPrimStart().Value; } set { SetPrimStart(new QualifiedDouble(value)); } }
+        public double PrimStopIO { get { return GetPrimStop().Value; } set { SetPrimStop(new QualifiedDouble(value)); } }
+        public double PrimComplianceIO { get { return GetPrimCompliance().Value; } set { SetPrimCompliance(new QualifiedDouble(value)); } }
+        public double PrimPowerComplianceIO { get { return GetPrimPowerCompliance().Value; } set { SetPrimPowerCompliance(new QualifiedDouble(value)); } }
+        public double SyncOffsetIO { get { return this.offset; } set { this.offset = value; } }
+        public double SyncRatioIO { get { return this.ratio; } set { this.ratio = value; } }
+        public double SyncComplianceIO { get { return GetSyncCompliance().Value; } set { SetSyncCompliance(new QualifiedDouble(value)); } }
+        public double SyncPowerComplianceIO { get { return GetSyncPowerCompliance().Value; } set { SetSyncPowerCompliance(new QualifiedDouble(value)); } }
 
         public int SampleCount {
             // Some modes take more than one sample per step, e.g. a mode whose coefficient is 2

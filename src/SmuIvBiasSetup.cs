@@ -160,14 +160,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
       get { return this.iBias; }
     }
 
-    /// <summary>
-    /// The current bias for XmlSerializer; the setter stores a clone.
-    /// </summary>
-    public virtual SmuIBiasSetup IBiasIO
-    {
-      get { return this.iBias; }
-      set { this.iBias = (SmuIBiasSetup) Verify.NotNull (value).Clone (); }
-    }
+    /// <summary>The current bias for XmlSerializer; the setter stores a clone.</summary>
+    public virtual SmuIBiasSetup IBiasIO { get { return this.iBias; } set { this.iBias = (SmuIBiasSetup) Verify.NotNull (value).Clone (); } }
 
 
     ISmuVBiasSetup ISmuIvBiasSetup.VBias
@@ -180,14 +174,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
       get { return this.vBias; }
     }
 
-    /// <summary>
-    /// The voltage bias for XmlSerializer; the setter stores a clone.
-    /// </summary>
-    public virtual SmuVBiasSetup VBiasIO
-    {
-      get { return this.vBias; }
-      set { this.vBias = (SmuVBiasSetup) Verify.NotNull (value).Clone (); }
-    }
+    /// <summary>The voltage bias for XmlSerializer; the setter stores a clone.</summary>
+    public virtual SmuVBiasSetup VBiasIO { get { return this.vBias; } set { this.vBias = (SmuVBiasSetup) Verify.NotNull (value).Clone (); } }
 
 
     public bool InCommonMode

@@ -149,10 +149,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             set { SetPulseBase(value); }
         }
         /// <summary>The pulse base as a number, the form XmlSerializer keeps.</summary>
-        public double PulseBaseIO {
-            get { return primary.PulseBase; }
-            set { primary.PulseBase = value; }
-        }
+        public double PulseBaseIO { get { return primary.PulseBase; } set { primary.PulseBase = value; } }
 
         /// <!--<inheritdoc />-->
         public override object Clone() {

@@ -59,6 +59,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 smu = SecureSmu(smuDscr = Verify.NotNull(value));
             }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public virtual IQualifiedDouble DelayTime
         {
             get
@@ -70,10 +71,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 SetDelayTime(value);
             }
         }
+
+        /// <summary>The delay as a number, the form XmlSerializer keeps; checked at SetUp.</summary>
+        public double DelayTimeIO { get { return pct.DelayTime; } set { pct.DelayTime = value; } }
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble[] DelayTimes
         {
             get { return GetSmu().Traits.PulseTiming.PulseDelay.TypicalValues.ToArray(); }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public virtual IQualifiedDouble Duration
         {
             get
@@ -85,15 +91,21 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 SetDuration(value);
             }
         }
+
+        /// <summary>The width as a number, the form XmlSerializer keeps; checked at SetUp.</summary>
+        public double DurationIO { get { return pct.Duration; } set { pct.Duration = value; } }
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble[] Durations
         {
             get { return GetSmu().Traits.PulseTiming.Duration.TypicalValues.ToArray(); }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public virtual IQualifiedDouble PulseBase
         {
             get { return GetPulseBase(); }
             set { SetPulseBase(value); }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] PulseBases { get; }
 
         protected abstract IQualifiedDouble GetPulseBase();

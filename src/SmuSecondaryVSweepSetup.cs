@@ -64,32 +64,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		{
 		}
 
-		/// <summary>
-		/// The first value as a number, the form XmlSerializer keeps; checked at SetUp.
-		/// </summary>
-		public double StartIO
-		{
-			get { return this.start; }
-			set { this.start = value; }
-		}
+		/// <summary>The first value as a number, the form XmlSerializer keeps; checked at SetUp.</summary>
+		public double StartIO { get { return this.start; } set { this.start = value; } }
 
-		/// <summary>
-		/// The increment as a number, the form XmlSerializer keeps; checked at SetUp.
-		/// </summary>
-		public double StepWidthIO
-		{
-			get { return this.stepWidth; }
-			set { this.stepWidth = value; }
-		}
+		/// <summary>The increment as a number, the form XmlSerializer keeps; checked at SetUp.</summary>
+		public double StepWidthIO { get { return this.stepWidth; } set { this.stepWidth = value; } }
 
-		/// <summary>
-		/// The compliance as a number, the form XmlSerializer keeps.
-		/// </summary>
-		public double ComplianceIO
-		{
-			get { return this.compliance; }
-			set { this.Compliance = new QualifiedDouble(value); }
-		}
+		/// <summary>The compliance as a number, the form XmlSerializer keeps.</summary>
+		public double ComplianceIO { get { return this.compliance; } set { this.Compliance = new QualifiedDouble(value); } }
 
 		#endregion
 

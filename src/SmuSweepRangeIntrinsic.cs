@@ -66,17 +66,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
         }
 
-        /// <summary>
-        /// The start as a number, the form XmlSerializer keeps.
-        /// </summary>
-        public double StartIO
-        {
-            get
-            { return this.GetStart().Value; }
-            set
-            { this.SetStart(new QualifiedDouble(value)); }
-        }
-
         [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Start
         {
@@ -87,18 +76,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
         protected abstract IQualifiedDouble GetStart();
         protected abstract void SetStart(IQualifiedDouble value);
+        /// <summary>The start as a number, the form XmlSerializer keeps.</summary>
+        public double StartIO { get { return this.GetStart().Value; } set { this.SetStart(new QualifiedDouble(value)); } }
 
-
-        /// <summary>
-        /// The stop as a number, the form XmlSerializer keeps.
-        /// </summary>
-        public double StopIO
-        {
-            get
-            { return this.GetStop().Value; }
-            set
-            { this.SetStop(new QualifiedDouble(value)); }
-        }
 
         [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Stop
@@ -110,17 +90,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
         protected abstract IQualifiedDouble GetStop();
         protected abstract void SetStop(IQualifiedDouble value);
-
-        /// <summary>
-        /// The compliance as a number, the form XmlSerializer keeps.
-        /// </summary>
-        public double ComplianceIO
-        {
-            get
-            { return this.GetCompliance().Value; }
-            set
-            { this.SetCompliance(new QualifiedDouble(value)); }
-        }
+        /// <summary>The stop as a number, the form XmlSerializer keeps.</summary>
+        public double StopIO { get { return this.GetStop().Value; } set { this.SetStop(new QualifiedDouble(value)); } }
 
         [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Compliance
@@ -132,6 +103,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
         protected abstract IQualifiedDouble GetCompliance();
         protected abstract void SetCompliance(IQualifiedDouble value);
+        /// <summary>The compliance as a number, the form XmlSerializer keeps.</summary>
+        public double ComplianceIO { get { return this.GetCompliance().Value; } set { this.SetCompliance(new QualifiedDouble(value)); } }
 
         /// <summary>
         /// Read-only: the upper bound for Compliance, computed by the subclass.
@@ -143,17 +116,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
         protected abstract double GetComplianceLimit();
 
-        /// <summary>
-        /// The power compliance as a number, the form XmlSerializer keeps.
-        /// </summary>
-        public double PowerComplianceIO
-        {
-            get
-            { return this.GetPowerCompliance().Value; }
-            set
-            { this.SetPowerCompliance(new QualifiedDouble(value)); }
-        }
-
         [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble PowerCompliance
         {
@@ -164,5 +126,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
         protected abstract IQualifiedDouble GetPowerCompliance();
         protected abstract void SetPowerCompliance(IQualifiedDouble value);
+        /// <summary>The power compliance as a number, the form XmlSerializer keeps.</summary>
+        public double PowerComplianceIO { get { return this.GetPowerCompliance().Value; } set { this.SetPowerCompliance(new QualifiedDouble(value)); } }
     }
 }

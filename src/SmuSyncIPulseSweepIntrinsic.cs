@@ -126,11 +126,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     }
 
     /// <summary>The pulse base as a number, the form XmlSerializer keeps.</summary>
-    public double PulseBaseIO
-    {
-      get { return this.primary.PulseBase; }
-      set { this.primary.PulseBase = value; }
-    }
+    public double PulseBaseIO { get { return this.primary.PulseBase; } set { this.primary.PulseBase = value; } }
 
     public override object Clone()
     {

@@ -106,14 +106,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			}
 		}
 
-		/// <summary>
-		/// The source as a number, the form XmlSerializer keeps.
-		/// </summary>
-		public double SourceIO
-		{
-			get { return GetSource().Value; }
-			set { SetSource(new QualifiedDouble(value)); }
-		}
+		/// <summary>The source as a number, the form XmlSerializer keeps.</summary>
+		public double SourceIO { get { return GetSource().Value; } set { SetSource(new QualifiedDouble(value)); } }
 		protected abstract IQualifiedDouble GetSource();
 		protected abstract void SetSource(IQualifiedDouble value);
 
@@ -131,14 +125,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			}
 		}
 
-		/// <summary>
-		/// The compliance as a number, the form XmlSerializer keeps.
-		/// </summary>
-		public double ComplianceIO
-		{
-			get { return GetCompliance().Value; }
-			set { SetCompliance(new QualifiedDouble(value)); }
-		}
+		/// <summary>The compliance as a number, the form XmlSerializer keeps.</summary>
+		public double ComplianceIO { get { return GetCompliance().Value; } set { SetCompliance(new QualifiedDouble(value)); } }
 		protected abstract IQualifiedDouble GetCompliance();
 		protected abstract void SetCompliance(IQualifiedDouble value);
 

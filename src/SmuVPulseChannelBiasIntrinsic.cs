@@ -127,14 +127,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			}
 		}
 
-		/// <summary>
-		/// The pulse base voltage as a number, the form XmlSerializer keeps.
-		/// </summary>
-		public double PulseBaseIO
-		{
-			get { return this.pv.PulseBase; }
-			set { this.pv.PulseBase = value; }
-		}
+		/// <summary>The pulse base voltage as a number, the form XmlSerializer keeps.</summary>
+		public double PulseBaseIO { get { return this.pv.PulseBase; } set { this.pv.PulseBase = value; } }
 
 		#endregion
 

@@ -112,14 +112,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			set { SetPulseBase(value); }
 		}
 
-		/// <summary>
-		/// The pulse base as a number, the form XmlSerializer keeps.
-		/// </summary>
-		public double PulseBaseIO
-		{
-			get { return vs.PulseBase; }
-			set { vs.PulseBase = value; }
-		}
+		/// <summary>The pulse base as a number, the form XmlSerializer keeps.</summary>
+		public double PulseBaseIO { get { return vs.PulseBase; } set { vs.PulseBase = value; } }
 
 		[XmlIgnore]
 		public SmuVsRanging Ranging

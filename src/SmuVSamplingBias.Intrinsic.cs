@@ -80,14 +80,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			set { SetBase(value); }
 		}
 
-		/// <summary>
-		/// The sampling base level as a number, the form XmlSerializer keeps.
-		/// </summary>
-		public double BaseIO
-		{
-			get { return vs.StepBase; }
-			set { vs.StepBase = value; }
-		}
+		/// <summary>The sampling base level as a number, the form XmlSerializer keeps.</summary>
+		public double BaseIO { get { return vs.StepBase; } set { vs.StepBase = value; } }
 
 		public override object Clone()
 		{
