@@ -93,15 +93,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			set { this.sweepCondition.SetCondition(value); }
 		}
 
-		/// <summary>
-		/// The stop conditions that can be set.
-		/// </summary>
-		[System.Xml.Serialization.XmlIgnore]
-		public IDescriptorSet StopConditions
-		{
-			get { return this.sweepCondition.GetConditions(GetEffectiveSweep().PowerCompliant); }
-		}
-
 		/// <summary>The stop condition by name, the form XmlSerializer keeps.</summary>
 		public string StopConditionIO { get { return this.StopCondition.Name; } set { this.StopCondition = SweepCondition.FindStopCondition(value); } }
 

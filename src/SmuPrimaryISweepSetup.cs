@@ -526,38 +526,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 		#endregion
 
-		#region Associations
-
-		/// <summary>
-		/// Links a pulse channel setup to the pulse of this sweep, so the pulse base is set
-		/// through it; the setup must be on the pulsed SMU (the primary one, or the synchronous
-		/// one when that is pulsed). Returns false, changing nothing, otherwise.
-		/// </summary>
-		public bool Associate(SmuIPulseChannelSetup setup)
-		{
-			Throw.ForNull(setup);
-
-			ISmuIPulseIntrinsic pulse = this.intrinsic as ISmuIPulseIntrinsic;
-			SmuDescriptor pulsed = this.SynchronousPulsed ? this.synchronous.SmuDscr : this.smuDscr;
-
-			if (pulse == null || !setup.SmuDscr.Equals(pulsed))
-			{
-				return false;
-			}
-
-			setup.Associate(pulse);
-			return true;
-		}
-
-		/// <summary>
-		/// Associates the bias setup of the same SMU, which SetUp gives the hold current.
-		/// </summary>
-		public void Associate(SmuIBiasSetup bias)
-		{
-			base.Associate(bias);
-		}
-
-		#endregion
 
 		#region Privates
 

@@ -544,28 +544,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		#region Associations
 
 		/// <summary>
-		/// Links a pulse channel setup to the pulse of this sweep, so the pulse base is set
-		/// through it; the setup must be on the pulsed SMU (the primary one, or the synchronous
-		/// one when that is pulsed). Returns false, changing nothing, otherwise.
-		/// </summary>
-		public bool Associate(SmuVPulseChannelSetup setup)
-		{
-			Throw.ForNull(setup);
-
-			ISmuVPulseIntrinsic pulse = this.intrinsic as ISmuVPulseIntrinsic;
-			SmuDescriptor pulsed = this.SynchronousPulsed ? this.synchronous.SmuDscr : this.smuDscr;
-
-			if (pulse == null || !setup.SmuDscr.Equals(pulsed))
-			{
-				return false;
-			}
-
-			setup.Associate(pulse);
-			return true;
-		}
-
-		/// <summary>
-		/// Links the pulse setup of a one-SMU pulsed sweep the same way, which enables it.
+		/// Links the pulse setup of a one-SMU pulsed sweep to the pulse of this sweep, which enables it;
+		/// the setup must be on the pulsed SMU. Returns false, changing nothing, otherwise.
 		/// </summary>
 		public bool Associate(SmuVPulseSetup setup)
 		{
@@ -577,14 +557,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			}
 			setup.Associate(pulse);
 			return true;
-		}
-
-		/// <summary>
-		/// Associates the bias setup of the same SMU, which SetUp gives the hold voltage.
-		/// </summary>
-		public void Associate(SmuVBiasSetup bias)
-		{
-			base.Associate(bias);
 		}
 
 		#endregion

@@ -415,34 +415,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 		#region ISmuSecondaryISweepSetup implementation
 
-		/// <summary>
-		/// Links a pulse channel setup of the same SMU to the pulse of this sweep, so the pulse
-		/// base is set through it. Returns false, changing nothing, when this sweep is not pulsed
-		/// or the SMUs differ.
-		/// </summary>
-		public bool Associate(SmuIPulseChannelSetup setup)
-		{
-			Throw.ForNull(setup);
-
-			ISmuIPulseIntrinsic pulseSource = this.intrinsic as ISmuIPulseIntrinsic;
-
-			if (pulseSource == null || setup.SmuDscr.Equals(this.smuDscr) == false)
-			{
-				return false;
-			}
-
-			setup.Associate(pulseSource);
-			return true;
-		}
-
-		/// <summary>
-		/// Associates the bias setup of the same SMU, which SetUp gives the hold current.
-		/// </summary>
-		public void Associate(SmuIBiasSetup bias)
-		{
-			base.Associate(bias);
-		}
-
 		#endregion
 
 		#region Privates

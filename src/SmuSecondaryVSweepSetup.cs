@@ -423,34 +423,6 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 		#region ISmuSecondaryVSweepSetup implementation
 
-		/// <summary>
-		/// Links a pulse channel setup of the same SMU to the pulse of this sweep, so the pulse
-		/// base is set through it. Returns false, changing nothing, when this sweep is not pulsed
-		/// or the SMUs differ.
-		/// </summary>
-		public bool Associate(SmuVPulseChannelSetup setup)
-		{
-			Throw.ForNull(setup);
-
-			ISmuVPulseIntrinsic pulseSource = this.intrinsic as ISmuVPulseIntrinsic;
-
-			if (pulseSource == null || setup.SmuDscr.Equals(this.smuDscr) == false)
-			{
-				return false;
-			}
-
-			setup.Associate(pulseSource);
-			return true;
-		}
-
-		/// <summary>
-		/// Associates the bias setup of the same SMU, which SetUp gives the hold voltage.
-		/// </summary>
-		public void Associate(SmuVBiasSetup bias)
-		{
-			base.Associate(bias);
-		}
-
 		#endregion
 
 		#region Privates

@@ -141,19 +141,6 @@ namespace Agilent.B1500.Instrumentation.Bus.Simulation
 		#region Load resistors
 
 		/// <summary>
-		/// Gets the load resistor of a channel.
-		/// </summary>
-		/// <param name="channel">The channel number, from 1.</param>
-		/// <returns>The resistance in ohms.</returns>
-		public double GetLoad(int channel)
-		{
-			lock (this.sync)
-			{
-				return this.ChannelAt(channel).Load;
-			}
-		}
-
-		/// <summary>
 		/// Sets the load resistor of a channel, through which it measures.
 		/// </summary>
 		/// <param name="channel">The channel number, from 1.</param>
