@@ -434,16 +434,6 @@ namespace Agilent.B1500.Instrumentation.Bus.Simulation
 						this.eventStatusEnable = value;
 					}
 					break;
-				case "*SRE?":
-					this.Reply(Format(this.serviceRequestEnable));
-					break;
-				case "*ESE?":
-					this.Reply(Format(this.eventStatusEnable));
-					break;
-				case "*ESR?":
-					this.Reply(Format(this.eventStatus));
-					this.eventStatus = 0;
-					break;
 				case "*IDN?":
 					this.Reply("Simulated," + this.model + ",SIM" + this.model.Substring(1) + ",3.0.0");
 					break;
@@ -454,9 +444,6 @@ namespace Agilent.B1500.Instrumentation.Bus.Simulation
 				case "*OPC?":
 					// Every operation completes when its message is executed.
 					this.Reply("1");
-					break;
-				case "*OPC":
-					this.eventStatus |= 1;
 					break;
 				default:
 					this.QueueError(-113, "Undefined header", 0);
