@@ -113,14 +113,14 @@ namespace Example
 			}
 			ports.SetUp();
 			bias.SetUp();
-			Measure(bias, monitor, null);
+			Measure(context, bias, monitor, null);
 		}
 
 		/// <summary>
 		/// Sets up the monitor (and the ADC on its channels), triggers one point on the biased and
-		/// monitored channels and prints what the reader decodes.
+		/// monitored channels, prints what the reader decodes and returns it.
 		/// </summary>
-		private static void Measure(MultiChannelBiasSetup bias, IvSweepMonitorSetup monitor, AdcSetup adc)
+		public static IQualifiedDouble[] Measure(ISetupContext context, MultiChannelBiasSetup bias, IvSweepMonitorSetup monitor, AdcSetup adc)
 		{
 			DatumDescriptorSet selection = new DatumDescriptorSet();
 			for (int i = 0; i < monitor.Sequence.Count; i++)
@@ -138,7 +138,7 @@ namespace Example
 				adc.SetUp();
 			}
 			bias.ApplyTriggerCount(1);
-			new InternalTrigger(session.Context).Trigger(true, bias.CollectChannels(), monitor.Sequence.GetMonitoredChannels());
+			new InternalTrigger(context).Trigger(true, bias.CollectChannels(), monitor.Sequence.GetMonitoredChannels());
 			IQualifiedDouble[] values = new IQualifiedDouble[reader.DatumDscrs.Count];
 			Console.WriteLine("read " + reader.Read(10000, values, 0) + " value(s):");
 			for (int i = 0; i < values.Length; i++)
@@ -146,6 +146,7 @@ namespace Example
 				Console.WriteLine("  " + reader.DatumDscrs[i].Name + " = " + Show(values[i]));
 			}
 			monitor.ThrowOnError();
+			return values;
 		}
 		#endregion
 
@@ -194,7 +195,7 @@ namespace Example
 			Console.WriteLine("ADC " + adc.HsAdc.Mode + " coefficient " + Show(((HsAdcAveragingSetup)adc.HsAdc.Averaging).Coeff) + ", aperture " + adc.HsAdc.EquivalentApertureTime + " s");
 			ports.SetUp();
 			bias.SetUp();
-			Measure(bias, monitor, adc);
+			Measure(session.Context, bias, monitor, adc);
 		}
 		#endregion
 

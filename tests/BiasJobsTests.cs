@@ -88,7 +88,7 @@ namespace Tests
 			Assert.Contains(":SOUR1:VOLT 1.5", session.Device.Received);
 			Assert.Contains(":SENS2:VOLT:PROT 2", session.Device.Received);
 
-			IQualifiedDouble[] values = ReadBack(session, bias, monitor, null);
+			IQualifiedDouble[] values = Program.Measure(session.Context, bias, monitor, null);
 			Assert.Equal(1.5 / 2000, values[0].Value, 9);
 			Assert.Equal(2.0, values[1].Value, 9);
 		}
@@ -147,7 +147,7 @@ namespace Tests
 			ports.SetUp();
 			bias.SetUp();
 
-			IQualifiedDouble[] values = ReadBack(session, bias, monitor, adc);
+			IQualifiedDouble[] values = Program.Measure(session.Context, bias, monitor, adc);
 			Assert.Equal(0.002, values[0].Value, 9);
 			Assert.Equal(3.0, values[1].Value, 9);
 			Assert.Equal(new[] { ":SENS1:CURR:RANG:AUTO OFF", ":SENS1:CURR:RANG:UPP 0.01" }, After(session, ":SENS1:CURR:RANG:AUTO OFF", 2));
@@ -224,33 +224,6 @@ namespace Tests
 			return item;
 		}
 
-		/// <summary>
-		/// Sets up the monitor (and the ADC), triggers one point and reads it, as the example does.
-		/// </summary>
-		private static IQualifiedDouble[] ReadBack(Session session, MultiChannelBiasSetup bias, IvSweepMonitorSetup monitor, AdcSetup adc)
-		{
-			DatumDescriptorSet selection = new DatumDescriptorSet();
-			for (int i = 0; i < monitor.Sequence.Count; i++)
-			{
-				SmuDescriptor smu = (SmuDescriptor)monitor.Sequence[i].ResDscr;
-				selection.Add(new DatumDescriptor(smu.VName, null, PhysicalUnit.Voltage, new QualifiedDoubleRange()));
-				selection.Add(new DatumDescriptor(smu.IName, null, PhysicalUnit.Current, new QualifiedDoubleRange()));
-			}
-			DataFmtIEEE754Reader reader = (DataFmtIEEE754Reader)monitor.SelectData(selection);
-			monitor.SetUp();
-			monitor.ApplyTriggerCount(1);
-			if (adc != null)
-			{
-				adc.SetMonitorChannels(monitor.Sequence.GetMonitoredChannels());
-				adc.SetUp();
-			}
-			bias.ApplyTriggerCount(1);
-			new InternalTrigger(session.Context).Trigger(true, bias.CollectChannels(), monitor.Sequence.GetMonitoredChannels());
-			IQualifiedDouble[] values = new IQualifiedDouble[reader.DatumDscrs.Count];
-			Assert.Equal(values.Length, reader.Read(10000, values, 0));
-			monitor.ThrowOnError();
-			return values;
-		}
 
 		/// <summary>
 		/// The messages the instrument received from the last occurrence of the given one on.
