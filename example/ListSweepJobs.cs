@@ -20,6 +20,14 @@ namespace Example
 		/// </summary>
 		private static void RunListSweep()
 		{
+			ShowListSweep(session.Context, BuildListSweep(session.Context));
+		}
+
+		/// <summary>
+		/// Builds the source setup of the list sweep from the values given on the command line.
+		/// </summary>
+		private static IvListSweepSourceSetup BuildListSweep(SetupContext context)
+		{
 			SmuDescriptorSet smus = session.Configuration.Map.GetSmuDescriptors();
 			List<SmuDescriptor> swept = new List<SmuDescriptor>();
 			List<double[]> lists = new List<double[]>();
@@ -34,7 +42,7 @@ namespace Example
 				voltage.Add(Text("source" + n, "V").ToUpperInvariant() == "V");
 				compliances.Add(Number("compliance" + n, voltage[voltage.Count - 1] ? 0.01 : 10));
 			}
-			IvListSweepSourceSetup source = BuildListSweep(session.Context, smus[smus.Count - 1], swept.ToArray(), lists.ToArray(), voltage.ToArray(), compliances.ToArray());
+			IvListSweepSourceSetup source = BuildListSweep(context, smus[smus.Count - 1], swept.ToArray(), lists.ToArray(), voltage.ToArray(), compliances.ToArray());
 			PrimaryIvListSweepSetup primary = source.Primary;
 			primary.StopCondition = ListSweepOption(primary.StopConditions, Text("stop", primary.StopCondition.ToString()));
 			primary.PostOutput = ListSweepOption(primary.PostOutputs, Text("post", primary.PostOutput.ToString()));
@@ -47,10 +55,20 @@ namespace Example
 				source.Secondary.Sweep.Sources = new QualifiedDoubleTable(ListSweepValues(secondary), new QualifiedDouble(0));
 				source.Secondary.Sweep.Compliance = new QualifiedDouble(Number("secondarycompliance", 0.01));
 			}
-			Console.WriteLine("stop " + primary.StopCondition + ", post output " + primary.PostOutput + ", bias retention " + primary.BiasRetention + ", " + primary.Count + " point(s)" + (secondary != null ? " x " + source.Secondary.Sweep.Count + " secondary step(s)" : ""));
+			return source;
+		}
+
+		/// <summary>
+		/// Prints the options of the list sweep, measures it (select=&lt;name,...&gt; keeps only
+		/// the named data) and prints the table.
+		/// </summary>
+		private static void ShowListSweep(ISetupContext context, IvListSweepSourceSetup source)
+		{
+			PrimaryIvListSweepSetup primary = source.Primary;
+			Console.WriteLine("stop " + primary.StopCondition + ", post output " + primary.PostOutput + ", bias retention " + primary.BiasRetention + ", " + primary.Count + " point(s)" + (source.Secondary.Sweep.Enabled ? " x " + source.Secondary.Sweep.Count + " secondary step(s)" : ""));
 			string select = Text("select", null);
 			string[] columns;
-			List<IQualifiedDouble[]> rows = MeasureListSweep(session.Context, source, new IvListSweepMonitorSetup(session.Context), new IvListSweepTimingSetup(session.Context), new MultiChannelIvPulseSetup(session.Context), select == null ? null : select.Split(','), out columns);
+			List<IQualifiedDouble[]> rows = MeasureListSweep(context, source, new IvListSweepMonitorSetup(context), new IvListSweepTimingSetup(context), new MultiChannelIvPulseSetup(context), select == null ? null : select.Split(','), out columns);
 			Console.WriteLine("point\t" + string.Join("\t", columns));
 			for (int i = 0; i < rows.Count; i++) Console.WriteLine((i + 1) + "\t" + string.Join("\t", Array.ConvertAll(rows[i], Show)));
 		}

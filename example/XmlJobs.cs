@@ -15,7 +15,7 @@ namespace Example
 	{
 		#region J16 save and restore setups as XML
 		/// <summary>
-		/// Builds the setups of kind=sweep|multisweep|multipulse|bias as that job does, from the
+		/// Builds the setups of kind=sweep|multisweep|multipulse|bias|listsweep as that job does, from the
 		/// job's values, and writes them with the unit configuration to file=&lt;path&gt;.
 		/// </summary>
 		private static void RunSave()
@@ -40,6 +40,9 @@ namespace Example
 				case "bias":
 					setups = new Setup[] { BuildBias(session.Context) };
 					break;
+				case "listsweep":
+					setups = new Setup[] { BuildListSweep(session.Context) };
+					break;
 				default:
 					throw new ArgumentException("no setups of kind " + kind);
 			}
@@ -53,7 +56,8 @@ namespace Example
 		/// <summary>
 		/// Reads file=&lt;path&gt;, builds the context on the restored unit configuration and the
 		/// session's control units, presets the restored setups on it and runs the measurement as
-		/// the job of the kind does (hold=&lt;s&gt; and delay=&lt;s&gt; time a sweep).
+		/// the job of the kind does (hold=&lt;s&gt; and delay=&lt;s&gt; time a sweep, select=&lt;name,...&gt;
+		/// picks the data of a list sweep).
 		/// </summary>
 		private static void RunLoad()
 		{
@@ -83,6 +87,9 @@ namespace Example
 					break;
 				case "bias":
 					MeasureBias(context, (MultiChannelBiasSetup)setups[0]);
+					break;
+				case "listsweep":
+					ShowListSweep(context, (IvListSweepSourceSetup)setups[0]);
 					break;
 			}
 		}

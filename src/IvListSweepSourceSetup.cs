@@ -65,8 +65,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         #region Public Properties
 
         /// <summary>
-        /// Every property is XmlIgnore, so IndexName and the parts are left out of XML
-        /// serialization.
+        /// The parts are get-only, so XmlSerializer carries them through PrimaryIO and SecondaryIO.
         /// </summary>
         [XmlIgnore]
         IPrimaryIvListSweepSetup IIvListSweepSourceSetup.Primary => primary;
@@ -80,7 +79,20 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         [XmlIgnore]
         public SecondaryIvListSweepSetup Secondary => secondary;
 
-        [XmlIgnore]
+        /// <summary>The primary part for XmlSerializer; the setter stores a clone.</summary>
+        public PrimaryIvListSweepSetup PrimaryIO
+        {
+            get { return primary; }
+            set { primary = (PrimaryIvListSweepSetup)Verify.NotNull(value).Clone(); }
+        }
+
+        /// <summary>The secondary part for XmlSerializer; the setter stores a clone.</summary>
+        public SecondaryIvListSweepSetup SecondaryIO
+        {
+            get { return secondary; }
+            set { secondary = (SecondaryIvListSweepSetup)Verify.NotNull(value).Clone(); }
+        }
+
         public string IndexName
         {
             get { return indexName; }

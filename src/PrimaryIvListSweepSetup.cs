@@ -26,6 +26,13 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     Ag2::Intrinsics.Switch biasRetention;
 
     /// <summary>
+    /// Initializes a new instance with an empty sequence, for XmlSerializer.
+    /// </summary>
+    public PrimaryIvListSweepSetup() : this(new NullSetupContext())
+    {
+    }
+
+    /// <summary>
     /// Initializes a new instance of the <see cref="PrimaryIvListSweepSetup"/> class with specific <see cref="ISetupContext"/>.
     /// </summary>
     /// <param name="context">The <see cref="ISetupContext"/> object to bind to.</param>
@@ -87,6 +94,16 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     }
 
     /// <summary>
+    /// The setups of the sequence, the form XmlSerializer keeps; setting it replaces the whole
+    /// sequence, which is not preset here.
+    /// </summary>
+    public SmuIvListSweepSetup[] SequenceIO
+    {
+      get { return this.sequence.ToArray(); }
+      set { this.sequence = new SmuIvListSweepSetupSequence(value); }
+    }
+
+    /// <summary>
     /// Gets the number of sweep steps.
     /// </summary>
     /// <value>-1 if the sequence is empty; otherwise, the largest step count among the setups in the sequence.</value>
@@ -115,6 +132,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     /// <value>
     /// A <see cref="Dat::IDescriptor"/> object representing the stop condition of the sweep list.
     /// </value>
+    [System.Xml.Serialization.XmlIgnore]
     public virtual Dat.IDescriptor StopCondition
     {
       // The available stop conditions depend on whether any SMU in the sequence is power
@@ -126,14 +144,19 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     /// <summary>
     /// Represents the set of StopConditions descriptors.
     /// </summary>
+    [System.Xml.Serialization.XmlIgnore]
     public virtual Dat.IDescriptorSet StopConditions
     {
       get { return this.sweepCondition.GetConditions(this.PowerCompliant); }
     }
 
+    /// <summary>The stop condition by name, the form XmlSerializer keeps.</summary>
+    public string StopConditionIO { get { return this.StopCondition.Name; } set { this.StopCondition = SweepCondition.FindStopCondition(value); } }
+
     /// <summary>
     /// Gets/Sets the post sweep output value.
     /// </summary>
+    [System.Xml.Serialization.XmlIgnore]
     public virtual Dat::IDescriptor PostOutput
     {
       get { return this.GetPostOutput(); }
@@ -145,14 +168,19 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     /// <summary>
     /// Represents the set of PostOutputs descriptors.
     /// </summary>
+    [System.Xml.Serialization.XmlIgnore]
     public virtual Dat::IDescriptorSet PostOutputs
     {
       get { return Dim::PostSweepOutput.Set; }
     }
 
+    /// <summary>The output after the sweep by name, the form XmlSerializer keeps.</summary>
+    public string PostOutputIO { get { return this.PostOutput.Name; } set { this.PostOutput = Dat::DescriptorFinder.Find(value, this.PostOutputs); } }
+
     /// <summary>
     /// Gets/Sets the bias retention switch.
     /// </summary>
+    [System.Xml.Serialization.XmlIgnore]
     public virtual Dat::IDescriptor BiasRetention
     {
       get { return this.GetBiasRetention(); }
@@ -164,6 +192,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     /// <summary>
     /// Represents the set of BiasRetentions descriptors.
     /// </summary>
+    [System.Xml.Serialization.XmlIgnore]
     public virtual Dat::IDescriptorSet BiasRetentions
     {
       get { return Dim::Switch.Set; }

@@ -25,6 +25,13 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		SetupSwitch effective;
 
 		// ●コンストラクタ
+		/// <summary>
+		/// Creates both sweeps on a virtual SMU, for XmlSerializer.
+		/// </summary>
+		public SecondaryIvListSweepSetup() : this(new NullSetupContext(), SmuDescriptor.CreateVirtual())
+		{
+		}
+
 		public SecondaryIvListSweepSetup(ISetupContext context, SmuDescriptor smuDscr) : base(context)
 		{
 			// Both sweeps share this descriptor, so it must not be null.
@@ -68,6 +75,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			get { return this.Sweep; }
 		}
 
+		[System.Xml.Serialization.XmlIgnore]
 		public SmuSecondaryListSweepSetup Sweep
 		{
 			get
@@ -94,6 +102,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			get { return this.iSweep; }
 		}
 
+		/// <summary>The current sweep for XmlSerializer; the setter stores a clone.</summary>
+		public SmuSecondaryIListSweepSetup ISweepIO { get { return this.iSweep; } set { this.iSweep = (SmuSecondaryIListSweepSetup)Verify.NotNull(value).Clone(); } }
+
 		ISmuSecondaryVListSweepSetup ISecondaryIvListSweepSetup.VSweep
 		{
 			get{ return this.VSweep; }
@@ -103,6 +114,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		{
 			get { return this.vSweep; }
 		}
+
+		/// <summary>The voltage sweep for XmlSerializer; the setter stores a clone.</summary>
+		public SmuSecondaryVListSweepSetup VSweepIO { get { return this.vSweep; } set { this.vSweep = (SmuSecondaryVListSweepSetup)Verify.NotNull(value).Clone(); } }
 
 		// ●メソッド
 		public override object Clone()

@@ -55,6 +55,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// <summary>
         /// 
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public Smu Smu
         {
             get
@@ -84,6 +85,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// 
         /// </summary>
         /// <exception cref="NullReferenceException">value is null</exception>
+        [System.Xml.Serialization.XmlIgnore]
         public SmuIsRanging Ranging
         {
             get
@@ -112,6 +114,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// 
         /// </summary>
         /// <exception cref="NullReferenceException">value is null</exception>
+        [System.Xml.Serialization.XmlIgnore]
         public QualifiedDoubleTable Sources
         {
             get
@@ -144,6 +147,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// 
         /// </summary>
         /// <exception cref="NullReferenceException">value is null</exception>
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Compliance
         {
             get
@@ -156,6 +160,12 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 this.SetCompliance(value);
             }
         }
+
+        /// <summary>The list as numbers, the form XmlSerializer keeps.</summary>
+        public double[] SourcesIO { get { return this.GetSourcesValue(); } set { this.SetSources(new QualifiedDoubleTable(value, new QualifiedDouble(0.0))); } }
+
+        /// <summary>The compliance as a number, the form XmlSerializer keeps.</summary>
+        public double ComplianceIO { get { return this.GetComplianceValue(); } set { this.SetCompliance(new QualifiedDouble(value)); } }
 
         /// <summary>
         /// 
@@ -172,6 +182,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// 
         /// </summary>
         /// <exception cref="NullReferenceException">value is null</exception>
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble PowerCompliance
         {
             get

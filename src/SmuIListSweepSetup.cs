@@ -19,6 +19,12 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         private SmuIBiasSetup bias;
         #endregion
         #region Constructors
+        /// <summary>
+        /// Creates a list sweep of a virtual SMU with the default values, for XmlSerializer.
+        /// </summary>
+        public SmuIListSweepSetup() : this(new NullSetupContext(), SmuDescriptor.CreateVirtual())
+        {
+        }
         public SmuIListSweepSetup(ISetupContext context, SmuDescriptor smuDscr) : base(context)
         {
             Throw.ForNull(smuDscr);
@@ -71,6 +77,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                return smuDscr.IName;
             }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public override QualifiedDoubleTable Sources
         {
             get
@@ -82,6 +89,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 this.intrinsic.Sources = value;
             }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDoubleRange SourcesRange
         {
             get
@@ -89,6 +97,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 return this.intrinsic.SourcesRange;
             }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble Compliance
         {
             get
@@ -100,6 +109,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 SetCompliance(value);
             }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[] Compliances
         {
             get
@@ -114,6 +124,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 return this.GetComplianceLimit();
             }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble PowerCompliance
         {
             get
@@ -125,6 +136,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 this.SetPowerCompliance(value);
             }
         }
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[] PowerCompliances
         {
             get
@@ -137,6 +149,22 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             get
             {
                 return this.intrinsic.Count;
+            }
+        }
+        /// <summary>
+        /// The intrinsic holding the list, the compliance and the pulse form, for XmlSerializer;
+        /// the setter stores a clone.
+        /// </summary>
+        [System.Xml.Serialization.XmlElement(typeof(SmuIMultiChannelListSweepIntrinsic)), System.Xml.Serialization.XmlElement(typeof(SmuIPulseListSweepIntrinsic)), System.Xml.Serialization.XmlElement(typeof(SmuIStaircaseListSweepIntrinsic))]
+        public SmuIListSweepIntrinsic IntrinsicIO
+        {
+            get
+            {
+                return this.intrinsic;
+            }
+            set
+            {
+                this.intrinsic = (SmuIListSweepIntrinsic) Verify.NotNull(value).Clone();
             }
         }
         #endregion

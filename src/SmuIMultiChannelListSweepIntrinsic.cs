@@ -28,6 +28,13 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		// instance variables
 		private CurrentSource cs;
 
+		/// <summary>
+		/// Creates the sweep with default settings on a virtual SMU, for XmlSerializer.
+		/// </summary>
+		public SmuIMultiChannelListSweepIntrinsic() : this(new VirtualSmu())
+		{
+		}
+
 		public SmuIMultiChannelListSweepIntrinsic(Smu smu) : base(smu)
 		{
 			cs.Ranging = Default.Ranging;

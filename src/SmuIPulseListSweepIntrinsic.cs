@@ -43,6 +43,12 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
         }
 
         /// <summary>
+        /// SMU-I List Sweep Intrinsic on a virtual SMU, for XmlSerializer.
+        /// </summary>
+        public SmuIPulseListSweepIntrinsic() : this(new VirtualSmu()) {
+        }
+
+        /// <summary>
         /// SMU-I List Sweep Intrinsic for SMU-I Pulsed Pulse Output.
         /// </summary>
         /// <param name="smu">Bound SMU actor.</param>
@@ -129,12 +135,25 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
         /// <summary>
         /// Pulse base.
         /// </summary>
+        [XmlIgnore()]
         public IQualifiedDouble PulseBase {
             get {
                 return GetPulseBase();
             }
             set {
                 SetPulseBase(value);
+            }
+        }
+
+        /// <summary>
+        /// Pulse base as a number, the form XmlSerializer keeps.
+        /// </summary>
+        public double PulseBaseIO {
+            get {
+                return cs.PulseBase;
+            }
+            set {
+                cs.PulseBase = value;
             }
         }
 

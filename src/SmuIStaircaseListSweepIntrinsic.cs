@@ -13,6 +13,13 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 	/// </summary>
 	public class SmuIStaircaseListSweepIntrinsic : SmuIListSweepIntrinsic
 	{
+		/// <summary>
+		/// Creates the sweep with default settings on a virtual SMU, for XmlSerializer.
+		/// </summary>
+		public SmuIStaircaseListSweepIntrinsic() : this(new VirtualSmu())
+		{
+		}
+
 		public SmuIStaircaseListSweepIntrinsic(Smu smu) : base(smu)
 		{
 			cs.Ranging = Default.Ranging;

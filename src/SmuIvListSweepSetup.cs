@@ -24,6 +24,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <summary>
 		/// Selects the list sweep that is written.
 		/// </summary>
+		[System.Xml.Serialization.XmlType (Namespace = "Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.SmuIvListSweepSetup")]
 		public enum SetupSwitch
 		{
 			/// <summary>The current list sweep is effective.</summary>
@@ -34,6 +35,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 
 		#region Constructors
+
+		/// <summary>
+		/// Creates both list sweeps on a virtual SMU, for XmlSerializer.
+		/// </summary>
+		public SmuIvListSweepSetup ()
+			: this (new NullSetupContext (), SmuDescriptor.CreateVirtual ())
+		{
+		}
 
 		/// <summary>
 		/// Creates a set-up of the SMU the descriptor names; the current list sweep starts
@@ -81,6 +90,24 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		public SmuListSweepSetup Sweep
 		{
 			get { return GetEffectiveSweep (); }
+		}
+
+		/// <summary>
+		/// The current list sweep for XmlSerializer; the setter stores a clone.
+		/// </summary>
+		public SmuIListSweepSetup ISweepIO
+		{
+			get { return this.iSweep; }
+			set { this.iSweep = (SmuIListSweepSetup) Verify.NotNull (value).Clone (); }
+		}
+
+		/// <summary>
+		/// The voltage list sweep for XmlSerializer; the setter stores a clone.
+		/// </summary>
+		public SmuVListSweepSetup VSweepIO
+		{
+			get { return this.vSweep; }
+			set { this.vSweep = (SmuVListSweepSetup) Verify.NotNull (value).Clone (); }
 		}
 
 		/// <summary>

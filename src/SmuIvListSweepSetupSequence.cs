@@ -21,6 +21,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 		/// <summary>
+		/// Creates a sequence holding the given set-ups (not cloned).
+		/// </summary>
+		public SmuIvListSweepSetupSequence (SmuIvListSweepSetup[] setups)
+			: base (setups)
+		{
+		}
+
+		/// <summary>
 		/// Copy constructor; the set-ups are cloned by the base.
 		/// </summary>
 		public SmuIvListSweepSetupSequence (SmuIvListSweepSetupSequence x)
@@ -35,6 +43,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		public new SmuIvListSweepSetup this[int index]
 		{
 			get { return (SmuIvListSweepSetup) base[index]; }
+		}
+
+
+		/// <summary>
+		/// The set-ups in order, as a new array.
+		/// </summary>
+		public SmuIvListSweepSetup[] ToArray ()
+		{
+			return (SmuIvListSweepSetup[]) ToArray (typeof (SmuIvListSweepSetup));
 		}
 
 

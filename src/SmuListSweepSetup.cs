@@ -93,11 +93,17 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         public abstract bool PulseSourced { get; set; }
         public abstract bool PulseBiased { get; set; }
         public abstract string DatumName { get; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract QualifiedDoubleTable Sources { get; set; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDoubleRange SourcesRange { get; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble Compliance { get; set; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] Compliances { get; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble PowerCompliance { get; set; }
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] PowerCompliances { get; }
         public abstract int Count { get; }
         public abstract void Inspect();

@@ -102,25 +102,30 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 get {return      ((SpaSmuDescriptor)SmuDscr).IName;        }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override QualifiedDoubleTable Sources {
                 get {                    return GetSources ();                 }
                 set {                    SetSources (value);                 }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble      Compliance {
                 get {                    return GetCompliance ();                 }
                 set {                    SetCompliance (value);                 }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[]    Compliances {
                 get {                    return intrinsic.Traits.GetTypicalVCompliances ();                 }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble      PowerCompliance {
                 get {                    return GetPowerCompliance ();                 }
                 set {                    SetPowerCompliance (value);                 }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[]    PowerCompliances {
                 get {                    return intrinsic.Traits.GetTypicalPowerCompliances ();                 }
         }
@@ -133,6 +138,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         public double ComplianceLimit {
                 get {                    return intrinsic.ComplianceLimit;                 }
+        }
+
+        /// <summary>The list as numbers, the form XmlSerializer keeps.</summary>
+        public double[] SourcesIO {
+                get {return sources;}
+                set {Sources = new QualifiedDoubleTable (value, new QualifiedDouble (0.0));}
+        }
+
+        /// <summary>The compliance as a number, the form XmlSerializer keeps.</summary>
+        public double ComplianceIO {
+                get {return compliance;}
+                set {Compliance = new QualifiedDouble (value);}
         }
 
 

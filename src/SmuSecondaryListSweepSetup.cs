@@ -25,14 +25,19 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         public abstract String DatumName { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract QualifiedDoubleTable Sources { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble Compliance { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] Compliances { get; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble PowerCompliance { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public abstract IQualifiedDouble[] PowerCompliances { get; }
 
         public abstract int Count { get; }
@@ -79,6 +84,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// A new range is built on every read, so callers may change it without affecting this
         /// setup.
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDoubleRange SourcesRange {
                 get {
             return new QualifiedDoubleRange (new QualifiedDouble (MinCount, int.MaxValue, 1.0, new ValidValidityQualifier ()),

@@ -81,6 +81,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
 		}
 
+		[System.Xml.Serialization.XmlIgnore]
 		public override QualifiedDoubleTable Sources
 		{
 			get
@@ -93,6 +94,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
 		}
 
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble Compliance
 		{
 			get
@@ -105,6 +107,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
 		}
 
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] Compliances
 		{
 			get
@@ -113,6 +116,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
 		}
 		
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble PowerCompliance
 		{
 			get
@@ -125,6 +129,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
 		}
 		
+		[System.Xml.Serialization.XmlIgnore]
 		public override IQualifiedDouble[] PowerCompliances
 		{
 			get
@@ -148,6 +153,12 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 return this.intrinsic.ComplianceLimit;
             }
 		}
+
+		/// <summary>The list as numbers, the form XmlSerializer keeps.</summary>
+		public double[] SourcesIO { get { return this.sources; } set { this.Sources = new QualifiedDoubleTable(value, new QualifiedDouble(0.0)); } }
+
+		/// <summary>The compliance as a number, the form XmlSerializer keeps.</summary>
+		public double ComplianceIO { get { return this.compliance; } set { this.Compliance = new QualifiedDouble(value); } }
 
 		public override Object Clone()
 		{

@@ -131,6 +131,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 
         #region public properties
+        [System.Xml.Serialization.XmlIgnore]
         public Smu Smu
         {
             get { return smu; }
@@ -142,6 +143,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             get { return Smu.Traits; }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public SmuVsRanging Ranging
         {
             get { return GetRanging(); }
@@ -154,6 +156,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
 
 
+        [System.Xml.Serialization.XmlIgnore]
         public QualifiedDoubleTable Sources
         {
             get { return GetSources(); }
@@ -175,17 +178,25 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
 
 
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble Compliance
         {
             get { return GetCompliance(); }
             set { SetCompliance(value);   }
         }
 
+        /// <summary>The list as numbers, the form XmlSerializer keeps.</summary>
+        public double[] SourcesIO { get { return GetSourcesValue(); } set { SetSources(new QualifiedDoubleTable(value, new QualifiedDouble(0.0D))); } }
+
+        /// <summary>The compliance as a number, the form XmlSerializer keeps.</summary>
+        public double ComplianceIO { get { return GetComplianceValue(); } set { SetCompliance(new QualifiedDouble(value)); } }
+
         public double ComplianceLimit
         {
             get { return GetComplianceLimit(); }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public IQualifiedDouble PowerCompliance
         {
             get { return GetPowerCompliance(); }

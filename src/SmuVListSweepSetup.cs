@@ -28,6 +28,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     public class SmuVListSweepSetup : SmuListSweepSetup, ISmuVListSweepSetup
     {
         #region construction
+        /// <summary>
+        /// Creates a list sweep of a virtual SMU with the default values, for XmlSerializer.
+        /// </summary>
+        public SmuVListSweepSetup()
+            : this(new NullSetupContext(), Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface.SmuDescriptor.CreateVirtual())
+        {
+        }
+
         public SmuVListSweepSetup(ISetupContext context, Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface.SmuDescriptor smuDscr)
             : base(context)
         {
@@ -85,24 +93,28 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             get { return SmuDscr.VName; }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override QualifiedDoubleTable Sources
         {
             get { return intrinsic.Sources; }
             set { intrinsic.Sources = value;}
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDoubleRange SourcesRange
         {
             get { return intrinsic.SourcesRange; }
         }
 
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble Compliance
         {
             get { return GetCompliance(); }
             set { SetCompliance(value);   }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[] Compliances
         {
             // These typical current compliances come from the channel traits and do not depend on
@@ -117,12 +129,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         }
 
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble PowerCompliance
         {
             get { return GetPowerCompliance(); }
             set { SetPowerCompliance(value);   }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public override IQualifiedDouble[] PowerCompliances
         {
             get { return intrinsic.Traits.GetTypicalPowerCompliances(); }
@@ -132,6 +146,18 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         public override int Count
         {
             get { return intrinsic.Count; }
+        }
+
+
+        /// <summary>
+        /// The intrinsic holding the list, the compliance and the pulse form, for XmlSerializer;
+        /// the setter stores a clone.
+        /// </summary>
+        [System.Xml.Serialization.XmlElement(typeof(SmuVMultiChannelListSweepIntrinsic)), System.Xml.Serialization.XmlElement(typeof(SmuVPulseListSweepIntrinsic)), System.Xml.Serialization.XmlElement(typeof(SmuVStaircaseListSweepIntrinsic))]
+        public SmuVListSweepIntrinsic IntrinsicIO
+        {
+            get { return intrinsic; }
+            set { intrinsic = (SmuVListSweepIntrinsic)Verify.NotNull(value).Clone(); }
         }
         #endregion
 

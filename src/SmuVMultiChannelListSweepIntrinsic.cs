@@ -19,6 +19,12 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     {
         private VoltageSource vs;
 
+        /// <summary>Creates the sweep with default settings on a virtual SMU, for XmlSerializer.</summary>
+        public SmuVMultiChannelListSweepIntrinsic()
+            : this(new VirtualSmu())
+        {
+        }
+
         /// <summary>Creates the sweep with default settings for the given SMU.</summary>
         public SmuVMultiChannelListSweepIntrinsic(Smu smu)
             : base(smu)

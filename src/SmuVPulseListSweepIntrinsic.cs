@@ -15,6 +15,13 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		#endregion
 
 		#region constructors
+		/// <summary>
+		/// Creates the sweep with default settings on a virtual SMU, for XmlSerializer.
+		/// </summary>
+		public SmuVPulseListSweepIntrinsic() : this( new VirtualSmu() )
+		{
+		}
+
 		public SmuVPulseListSweepIntrinsic( Smu smu ) : base( smu )
 		{
 			// Defaults are auto ranging, 0 V base, all-zero sources, 0.1 A compliance and no power
@@ -67,6 +74,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		#endregion
 
 		#region accessors
+		[XmlIgnore]
 		public IQualifiedDouble PulseBase
 		{
 			get
@@ -78,6 +86,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				this.SetPulseBase( value );
 			}
 		}
+
+		/// <summary>The pulse base as a number, the form XmlSerializer keeps.</summary>
+		public double PulseBaseIO { get { return this.vs.PulseBase; } set { this.vs.PulseBase = value; } }
 		#endregion
 
 		#region implementation of ICloneable

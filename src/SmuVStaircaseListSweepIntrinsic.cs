@@ -11,6 +11,13 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         #region Construction & Destruction
         /// <summary>
+        /// Creates the sweep with default settings on a virtual SMU, for XmlSerializer.
+        /// </summary>
+        public SmuVStaircaseListSweepIntrinsic()
+            : this(new VirtualSmu())
+        {
+        }
+        /// <summary>
         /// Starts with auto-style ranging, an all-zero list of the default length, a 0.1 current
         /// compliance and no power compliance.
         /// </summary>

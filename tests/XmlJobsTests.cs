@@ -130,10 +130,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ConfigurationRoundTripsAndTheListSweepSourceKeepsNoParts()
+		public void ConfigurationAndListSweepRestoreTheirValues()
 		{
 			Session session = Session.Open("B2912A", true, 1000);
-			IvListSweepSourceSetup list = Program.BuildListSweep(session.Context, session.Configuration.Map.GetSmuDescriptor(1), new[] { session.Configuration.Map.GetSmuDescriptor(0) }, new[] { new[] { 0.1, 0.2 } }, new[] { true }, new[] { 0.01 });
+			SmuDescriptorSet smus = session.Configuration.Map.GetSmuDescriptors();
+			IvListSweepSourceSetup list = Program.BuildListSweep(session.Context, smus[1], new[] { smus[0], smus[1] }, new[] { new[] { 0.1, 0.2, 0.3 }, new[] { 1E-3, 2E-3 } }, new[] { true, false }, new[] { 0.01, 5.0 });
+			list.Primary.Sequence[1].Sweep.PulseBiased = true;
+			list.Primary.StopCondition = list.Primary.StopConditions[1];
+			list.Primary.PostOutput = PostSweepOutput.StartValue;
+			list.Primary.BiasRetention = Switch.On;
+			list.Secondary.Sweep = list.Secondary.VSweep;
+			list.Secondary.Sweep.Enabled = true;
+			list.Secondary.Sweep.Sources = new QualifiedDoubleTable(new[] { 0, 0.5 }, new QualifiedDouble(0));
+			list.Secondary.Sweep.Compliance = new QualifiedDouble(0.02);
 			list.IndexName = "index";
 			StringWriter text = new StringWriter();
 			using (XmlWriter writer = XmlWriter.Create(text))
@@ -145,14 +154,23 @@ namespace Tests
 			Assert.Equal("listsweep", Program.Load(XmlReader.Create(new StringReader(text.ToString())), out configuration, out setups));
 			Assert.Equal(session.Configuration.SlotConfiguration, configuration.SlotConfiguration);
 			Assert.Equal(session.Configuration.GetSmus().Select(smu => smu.Channel.Number), configuration.GetSmus().Select(smu => smu.Channel.Number));
-			// The list sweep source marks every member XmlIgnore, so it is written without its parts.
 			IvListSweepSourceSetup restored = Assert.IsType<IvListSweepSourceSetup>(setups.Single());
-			Assert.Equal(0, restored.Primary.Sequence.Count);
-			Assert.Equal(string.Empty, restored.IndexName);
+			Assert.Equal(new object[] { 2, "STOP ANY ABNORMAL", "START", "ON", "index" }, new object[] { restored.Primary.Sequence.Count, restored.Primary.StopCondition.Name, restored.Primary.PostOutput.Name, restored.Primary.BiasRetention.Name, restored.IndexName });
+			SmuListSweepSetup v = restored.Primary.Sequence[0].Sweep, i = restored.Primary.Sequence[1].Sweep;
+			Assert.IsType<SmuVListSweepSetup>(v);
+			Assert.Equal(new object[] { "SMU1", 0.01, false }, new object[] { v.SmuDscr.ToString(), v.Compliance.Value, v.PulseBiased });
+			Assert.Equal(new[] { 0.1, 0.2, 0.3 }, v.Sources[0]);
+			Assert.IsType<SmuIListSweepSetup>(i);
+			Assert.Equal(new object[] { "SMU2", 5.0, true }, new object[] { i.SmuDscr.ToString(), i.Compliance.Value, i.PulseBiased });
+			Assert.Equal(new[] { 1E-3, 2E-3 }, i.Sources[0]);
+			SmuSecondaryListSweepSetup s = restored.Secondary.Sweep;
+			Assert.IsType<SmuSecondaryVListSweepSetup>(s);
+			Assert.Equal(new object[] { true, "SMU2", 0.02 }, new object[] { s.Enabled, s.SmuDscr.ToString(), s.Compliance.Value });
+			Assert.Equal(new[] { 0, 0.5 }, s.Sources[0]);
 		}
 
 		[Fact]
-		public void RestoredSweepMeasuresTheSameDataAsTheSavedOneOnline()
+		public void RestoredSweepsMeasureTheSameDataAsTheSavedOnesOnline()
 		{
 			Session original = Session.Open("B2902A", false, 500);
 			SmuDescriptorSet smus = original.Configuration.Map.GetSmuDescriptors();
@@ -162,16 +180,36 @@ namespace Tests
 			source.Primary.Sweep.Synchronous.Ratio = new QualifiedDouble(0.5);
 			DataFmtIEEE754Reader reader;
 			List<IQualifiedDouble[]> expected = Program.MeasureStaircaseSweep(original.Context, source, new SmuIvPulseSetup(original.Context, smus[0]), 0, 0, out reader);
+			IvListSweepSourceSetup list = Program.BuildListSweep(original.Context, smus[1], new[] { smus[0] }, new[] { new[] { 0.1, 0.3, 0.2 } }, new[] { true }, new[] { 0.01 });
+			list.Secondary.Sweep = list.Secondary.VSweep;
+			list.Secondary.Sweep.Enabled = true;
+			list.Secondary.Sweep.Sources = new QualifiedDoubleTable(new[] { 0, 1.0 }, new QualifiedDouble(0));
+			list.Secondary.Sweep.Compliance = new QualifiedDouble(0.01);
+			List<IQualifiedDouble[]> expectedList = MeasureList(original.Context, list);
 
 			Session again = Session.Open("B2902A", false, 500);
 			SetupContext context;
-			IvSweepSourceSetup restored = (IvSweepSourceSetup)RoundTrip(again, out context, source)[0];
-			List<IQualifiedDouble[]> rows = Program.MeasureStaircaseSweep(context, restored, new SmuIvPulseSetup(context, smus[0]), 0, 0, out reader);
+			Setup[] restored = RoundTrip(again, out context, source, list);
+			List<IQualifiedDouble[]> rows = Program.MeasureStaircaseSweep(context, (IvSweepSourceSetup)restored[0], new SmuIvPulseSetup(context, smus[0]), 0, 0, out reader);
 			Assert.Equal(8, rows.Count);
 			Assert.Equal(expected.Select(row => row.Select(value => value.Value)), rows.Select(row => row.Select(value => value.Value)));
 			// At the turn of the double sweep SMU2 follows at half of 1 mA, across 500 ohms.
 			Assert.Equal(0.5E-3 * 500, rows[3][rows[3].Length - 1].Value, 9);
+			rows = MeasureList(context, (IvListSweepSourceSetup)restored[1]);
+			Assert.Equal(6, rows.Count);
+			Assert.Equal(expectedList.Select(row => row.Select(value => value.Value)), rows.Select(row => row.Select(value => value.Value)));
+			// The last point: 0.2 V on SMU1 with the secondary 1 V on SMU2, across 500 ohms each.
+			Assert.Equal(new[] { 0.2, 1, 0.2 / 500, 1.0 / 500 }, rows[5].Select(value => value.Value));
 			Assert.Equal(original.Device.Received, again.Device.Received);
+		}
+
+		/// <summary>
+		/// Measures a list sweep as the listsweep job does, with all the data its source collects.
+		/// </summary>
+		private static List<IQualifiedDouble[]> MeasureList(ISetupContext context, IvListSweepSourceSetup list)
+		{
+			string[] columns;
+			return Program.MeasureListSweep(context, list, new IvListSweepMonitorSetup(context), new IvListSweepTimingSetup(context), new MultiChannelIvPulseSetup(context), null, out columns);
 		}
 
 		/// <summary>
