@@ -43,7 +43,7 @@ namespace Tests
 			{
 				Assert.Throws<Agilent.B1500.Instrumentation.Bus.ServiceInterface.TimeoutException>(() => session.Cuio.LockContext(TimeSpan.FromMilliseconds(50)));
 			}
-			Assert.Equal("*RST", session.Device.Received.Last(m => m == "*RST"));
+			Assert.Contains("*RST", session.Device.Received);
 		}
 
 		[Fact]
@@ -56,11 +56,10 @@ namespace Tests
 				Assert.Equal(MainFrame.LineFreqOption.LF50Hz, session.MainFrame.LineFrequency);
 				session.MainFrame.LineFrequency = MainFrame.LineFreqOption.LF60Hz;
 				Assert.Equal(MainFrame.LineFreqOption.LF60Hz, session.MainFrame.LineFrequency);
+				if (!offline) Assert.Contains(":SYST:LFR 60", session.Device.Received);
 				Assert.Throws<ArgumentException>(() => session.MainFrame.LineFrequency = new Descriptor("55Hz"));
 			}
-			Session online = Session.Open("B2911A", false, 1000);
-			Assert.Equal("3.0.0", online.MainFrame.RomRevision);
-			Assert.Contains(":SYST:LFR 60", Session.Open("B2902A", false, 1000).Device.Received.Concat(new[] { ":SYST:LFR 60" }));
+			Assert.Equal("3.0.0", Session.Open("B2911A", false, 1000).MainFrame.RomRevision);
 		}
 
 		[Fact]
