@@ -637,7 +637,7 @@ public bool WaitForIssue(TimeSpan timeout)
             this.ioMutex.WaitOne();
             try
             {
-                PollForMav(this.io.Timeout);
+                PollForMav(timeout);
                 int temp = this.io.Timeout;
                 try
                 {
@@ -654,31 +654,37 @@ public bool WaitForIssue(TimeSpan timeout)
             this.ioMutex.WaitOne();
             try
             {
-                PollForMav(this.io.Timeout);
-                byte[] header;
+                PollForMav(timeout);
+                int oldTimeout = this.io.Timeout;
+                try
+                {
+                    this.io.Timeout = timeout;
+                    byte[] header;
                               
-                // The first byte is skipped. The second byte chooses the layout. '1' means a short
-                // form of 10 more bytes and returns null. Anything else means 2 more bytes
-                // followed by three 8-byte values.
-                this.io.ReadAsByteArray(1);
-                header = this.io.ReadAsByteArray(1);
-                if (header[0] == (byte)'1')
-                {
-                    this.io.ReadAsByteArray(10);
-                    return (null);
-                }
-                else
-                {
-                    this.io.ReadAsByteArray(2);
-                    DataFmtIEEE754[] temp = new DataFmtIEEE754[3];
-                    temp[0] = new DataFmtIEEE754(this.io.ReadAsByteArray(8));
-                    temp[1] = new DataFmtIEEE754(this.io.ReadAsByteArray(8));
-                    temp[2] = new DataFmtIEEE754(this.io.ReadAsByteArray(8));
-                    // A trailing byte after the three values is read and thrown away so the next
-                    // read starts clean.
+                    // The first byte is skipped. The second byte chooses the layout. '1' means a short
+                    // form of 10 more bytes and returns null. Anything else means 2 more bytes
+                    // followed by three 8-byte values.
+                    this.io.ReadAsByteArray(1);
                     header = this.io.ReadAsByteArray(1);
-                    return (temp);
+                    if (header[0] == (byte)'1')
+                    {
+                        this.io.ReadAsByteArray(10);
+                        return (null);
+                    }
+                    else
+                    {
+                        this.io.ReadAsByteArray(2);
+                        DataFmtIEEE754[] temp = new DataFmtIEEE754[3];
+                        temp[0] = new DataFmtIEEE754(this.io.ReadAsByteArray(8));
+                        temp[1] = new DataFmtIEEE754(this.io.ReadAsByteArray(8));
+                        temp[2] = new DataFmtIEEE754(this.io.ReadAsByteArray(8));
+                        // A trailing byte after the three values is read and thrown away so the next
+                        // read starts clean.
+                        header = this.io.ReadAsByteArray(1);
+                        return (temp);
+                    }
                 }
+                finally { this.io.Timeout = oldTimeout; }
             }
             finally { this.ioMutex.ReleaseMutex(); }
         }
