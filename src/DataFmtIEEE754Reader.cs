@@ -122,6 +122,15 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 return -1;
             }
 
+            // A reply still pending from a channel after the first is taken and dropped, so that
+            // every channel is queried again from the first one.
+            if (this.bTimeoutOnReading && (this.timeoutChannelIndex > 0))
+            {
+                Intrinsics.Channel pending = (Intrinsics.Channel)this.channels[this.timeoutChannelIndex];
+                this.readers[pending.FrameIndex].ReadAsDataFmtIEEE754(timeout);
+                this.bTimeoutOnReading = false;
+            }
+
             Intrinsics.DataFmtIEEE754[] values = null;
             Intrinsics.SensDataQ command = new Intrinsics.SensDataQ();
             foreach (Intrinsics.Channel ch in this.channels)
@@ -152,6 +161,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                 catch (Bus.ServiceInterface.TimeoutException to)
                 {
                     this.bTimeoutOnReading = true;
+                    this.timeoutChannelIndex = this.channels.IndexOf(ch);
                     throw to;
                 }
 
@@ -266,6 +276,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         private readonly ArrayList channels;
 
         private volatile bool bTimeoutOnReading;
+        private volatile int timeoutChannelIndex;
         public IsAbortedDelegate IsAborted;
     }
 }
