@@ -232,6 +232,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			TrigTranDel trigDelay = new TrigTranDel() ;
 
 			for ( int index = 0 ; index < sequence.Count ; ++index ) {
+				if ( sequence[index].ChannelUnit is NullSmu ) {
+					continue ;
+				}
 				// Every item is assumed to be an SmuIvBiasSetup with a channel. Any other item
 				// type makes item null and the next line throws.
 				SmuIvBiasSetup item = sequence[index] as SmuIvBiasSetup ;
