@@ -274,10 +274,10 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 		public override void SetUp()
 		{
-			// Count is not expected to be -1, so in practice only the multi-channel path runs. A
-			// count of 0 writes nothing but still updates the lamp.
+			// A single channel takes the single-channel path, more channels take the multi-channel
+			// path. A count of 0 writes nothing but still updates the lamp.
 			switch ( sequence.Count ) {
-			case -1 :
+			case 1 :
 				SetUpForSingleChannel() ;
 				break ;
 			case 0 :
