@@ -277,7 +277,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives {
     /// </summary>
     /// <returns>典型的な印加電流ソース値の配列</returns>
     public override IQualifiedDouble[] GetTypicalISources() {
-      return x.GetTypicalISources();
+      return x.GetTypicalIPulsePeaks();
     }
 
     /// <summary>
