@@ -271,11 +271,11 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <param name="maximum">The absolute value to check overshoot of the other value.</param>
 		protected static IQualifiedDouble AbsClip (IQualifiedDouble value, double maximum)
 		{
-			// The value object passed in is changed in place and returned. The clip keeps only the
-			// magnitude: a value of -5 with maximum 3 becomes +3, not -3.
+			// The value object passed in is changed in place and returned. The clip keeps the
+			// sign: a value of -5 with maximum 3 becomes -3.
 			if (AbsLessThan (maximum, value.Value))
 			{
-				value.Value = maximum;
+				value.Value = (value.Value < 0.0) ? -maximum : maximum;
 			}
 
 			return value;
