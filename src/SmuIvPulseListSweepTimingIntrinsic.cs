@@ -53,9 +53,10 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
         protected SmuIvPulseListSweepTimingIntrinsic(SmuIvPulseListSweepTimingIntrinsic x)
         {
-            // Copies the struct by value, but the DelayTimes array and Pulse reference are shared
-            // with x, so later writes into DelayTimes[0] affect both.
+            // Copies the struct by value with its own DelayTimes array; the Pulse reference is
+            // shared with x.
             lsd = x.lsd;
+            lsd.DelayTimes = (double[])x.lsd.DelayTimes.Clone();
         }
 
         public void Associate(MultiChannelIvPulseSetup pulse)
