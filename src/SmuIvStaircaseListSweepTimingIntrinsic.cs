@@ -72,9 +72,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     protected SmuIvStaircaseListSweepTimingIntrinsic(
       SmuIvStaircaseListSweepTimingIntrinsic x)
     {
-      // The struct copy shares the DelayTimes array with the source, so setting DelayTimeSclr on
-      // either object also writes index 0 of the other's list.
+      // The struct copy is given its own DelayTimes array, so writes on either object stay local.
       lsd = x.lsd;
+      lsd.DelayTimes = (double[])x.lsd.DelayTimes.Clone();
     }
 
     protected override B1500.DataModels.IQualifiedDouble GetHoldTime()
