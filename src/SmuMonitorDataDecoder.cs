@@ -55,8 +55,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <returns>a new instance of qualified double value</returns>
 		protected IQualifiedDouble CreateValue(double d, ValidityQualifier validity)
 		{
-			// The validity argument is not applied; the returned value carries only the number.
-			return new QualifiedDouble(d);
+			// The returned value carries the number together with the given validity.
+			return new QualifiedDouble(d, int.MaxValue, double.NaN, validity);
 		}
 	}
 }
