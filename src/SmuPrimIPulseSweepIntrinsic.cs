@@ -323,8 +323,12 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         protected override void SetLocus(IDescriptor value) {
             if (primary.Mode.Locus.Equals(value)) return;
             // Any locus other than the double one maps to the single mode.
-            primary.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(value) ?
-                (LinearSweepMode)LinearSweepMode.Double : (LinearSweepMode)LinearSweepMode.Single;
+            if (this.scale is ExponentialSeries)
+                primary.Mode = ((SweepMode)LogSweepMode.Double).Locus.Equals(value) ?
+                    (LogSweepMode)LogSweepMode.Double : (LogSweepMode)LogSweepMode.Single;
+            else
+                primary.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(value) ?
+                    (LinearSweepMode)LinearSweepMode.Double : (LinearSweepMode)LinearSweepMode.Single;
         }
         /// <!--<value>Passes underlying SmuISweepIntrinsic.Scale property</value>-->
         protected override Series GetScale() {
@@ -562,11 +566,11 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         /// <!--<seealso cref="SmuPrimIPulseSweepIntrinsic.SetSyncPowerCompliance(IQualifiedDouble)"/>-->
         private void AssertSyncPowerInRange() {
             // compliance vs power compliance
-            if (primary.PowerCompliance > 0)
+            if (secondary.PowerCompliance > 0)
                 return;
             double maxSrc = Math.Min(SyncTraits.GetMaxVsFor(secondary.Start),
                 SyncTraits.GetMaxVsFor(secondary.Stop));
-            if (Math.Abs(primary.Compliance) > maxSrc * (1 + 1e-7))
+            if (Math.Abs(secondary.Compliance) > maxSrc * (1 + 1e-7))
                 throw new SmuVCmpOutOfPowerRangeException(SyncTraits.Qualifier.Name, maxSrc);
         }
 
