@@ -318,8 +318,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
       // Setting the same locus again keeps the current mode, so a log mode is not reset to linear.
       if (primary.Mode.Locus.Equals(value)) { return; }
 
-      // Any locus other than double selects single, and this always picks a linear mode even when
-      // the scale is exponential.
+      // Any locus other than double selects single, and the mode family follows the current
+      // scale.
+      if (scale is ExponentialSeries)
+      {
+        primary.Mode = LogSweepMode.Double.Locus.Equals(value) ?
+          LogSweepMode.Double : LogSweepMode.Single;
+        return;
+      }
       primary.Mode = LinearSweepMode.Double.Locus.Equals(value) ?
         LinearSweepMode.Double : LinearSweepMode.Single;
     }
