@@ -503,8 +503,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
 
             // The bias is held at the first list entry and the current compliance.
-            intrinsic.Source = GetStart ();
-            intrinsic.Compliance = GetCompliance ();
+            bias.Source = GetStart ();
+            bias.Compliance = GetCompliance ();
         }
     }
 

@@ -611,8 +611,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		}
 
 		/// <summary>
-		/// Applies only when a bias setup has been associated: the channel then starts at the first
-		/// list voltage with the stored compliance.
+		/// Applies only when a bias setup has been associated: the bias then holds the first list
+		/// voltage with the stored compliance.
 		/// </summary>
 		private void FixUpBias()
 		{
@@ -621,8 +621,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				return;
             }
 
-			this.intrinsic.Source = GetStart();
-			this.intrinsic.Compliance = GetCompliance();
+			this.bias.Source = GetStart();
+			this.bias.Compliance = GetCompliance();
 		}
 
 		#endregion
