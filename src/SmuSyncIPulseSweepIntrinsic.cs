@@ -84,17 +84,17 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                         ;
       this.primary.Step = x.Step;
       ISmuPrimISweepIntrinsic prim = x;
-      try { this.SetPrimRanging(prim.Ranging); } catch { this.primary.Ranging = SmuISweepIntrinsic.Default.Ranging; }
-      try { this.SetPrimStart(prim.Start); } catch { this.primary.PulsePeakStart = 0.0; }
-      try { this.SetPrimStop(prim.Stop); } catch { this.primary.PulsePeakStop = 100e-6; }
-      try { this.SetPrimCompliance(prim.Compliance); } catch { this.primary.Compliance = 1.0; }
-      try { this.SetPrimPowerCompliance(prim.PowerCompliance); } catch { this.primary.PowerCompliance = 0.0; }
+      try { this.SetPrimRanging(prim.Ranging); } catch { this.secondary.Ranging = SmuISweepIntrinsic.Default.Ranging; }
+      try { this.SetPrimStart(prim.Start); } catch { this.secondary.Start = 0.0; }
+      try { this.SetPrimStop(prim.Stop); } catch { this.secondary.Stop = 100e-6; }
+      try { this.SetPrimCompliance(prim.Compliance); } catch { this.secondary.Compliance = 1.0; }
+      try { this.SetPrimPowerCompliance(prim.PowerCompliance); } catch { this.secondary.PowerCompliance = 0.0; }
       ISmuSyncISweepIntrinsic sync = x;
-      try { this.SetSyncRanging(sync.Ranging); } catch { this.secondary.Ranging = SmuISweepIntrinsic.Default.Ranging; }
+      try { this.SetSyncRanging(sync.Ranging); } catch { this.primary.Ranging = SmuISweepIntrinsic.Default.Ranging; }
       // The sync start and stop setters do no range check here; Inspect checks them later.
-      try { this.SetSyncStart(sync.Start); } catch { this.secondary.Start = 0.0; }
-      try { this.SetSyncStop(sync.Stop); } catch { this.secondary.Stop = 100e-6; }
-      try { this.SetSyncCompliance(sync.Compliance); } catch { this.secondary.Compliance = 1.0; }
+      try { this.SetSyncStart(sync.Start); } catch { this.primary.PulsePeakStart = 0.0; }
+      try { this.SetSyncStop(sync.Stop); } catch { this.primary.PulsePeakStop = 100e-6; }
+      try { this.SetSyncCompliance(sync.Compliance); } catch { this.primary.Compliance = 1.0; }
     }
 
     /// <summary>
@@ -581,8 +581,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
     private double VerifySyncCompliance(double value)
     {
-      // Pulsed compliance is bounded by the pulse-peak limit at a compliance of 0.
-      double limit = this.SyncTraits.GetMaxIPulsePeakForVCompliance(0.0);
+      // Pulsed compliance is bounded by the voltage compliance limit at a pulse peak of 0.
+      double limit = this.SyncTraits.GetMaxVComplianceForIPulsePeak(0.0);
       if (Math.Abs(value) > limit * 1.0000001)
         throw new SmuVCmpOutOfRangeException(this.SyncTraits.Qualifier.Name, limit);
       return value;
