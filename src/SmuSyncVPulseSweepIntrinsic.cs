@@ -43,16 +43,16 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			primary.Step = x.Step;
 			var prim = (ISmuPrimVSweepIntrinsic) x;
 			// A failed setting is replaced by its default so that construction never throws.
-			try { SetPrimRanging(prim.Ranging); } catch { primary.Ranging = SmuVSweepIntrinsic.Default.Ranging; }
-			try { SetPrimStart(prim.Start); } catch { primary.PulsePeakStart = 0d; }
-			try { SetPrimStop(prim.Stop); } catch { primary.PulsePeakStop = 1d; }
-			try { SetPrimCompliance(prim.Compliance); } catch { primary.Compliance = 0.1; }
+			try { SetPrimRanging(prim.Ranging); } catch { secondary.Ranging = SmuVSweepIntrinsic.Default.Ranging; }
+			try { SetPrimStart(prim.Start); } catch { secondary.Start = 0d; }
+			try { SetPrimStop(prim.Stop); } catch { secondary.Stop = 1d; }
+			try { SetPrimCompliance(prim.Compliance); } catch { secondary.Compliance = 0.1; }
 			try { SetPrimPowerCompliance(prim.PowerCompliance); } catch { primary.PowerCompliance = 0d; }
 			var sync = (ISmuSyncVSweepIntrinsic) x;
-			try { SetSyncRanging(sync.Ranging); } catch { secondary.Ranging = SmuVSweepIntrinsic.Default.Ranging; }
-			try { SetSyncStart(sync.Start); } catch { secondary.Start = 0d; }
-			try { SetSyncStop(sync.Stop); } catch { secondary.Stop = 1d; }
-			try { SetSyncCompliance(sync.Compliance); } catch { secondary.Compliance = 0.1; }
+			try { SetSyncRanging(sync.Ranging); } catch { primary.Ranging = SmuVSweepIntrinsic.Default.Ranging; }
+			try { SetSyncStart(sync.Start); } catch { primary.PulsePeakStart = 0d; }
+			try { SetSyncStop(sync.Stop); } catch { primary.PulsePeakStop = 1d; }
+			try { SetSyncCompliance(sync.Compliance); } catch { primary.Compliance = 0.1; }
 		}
 
 		protected SmuSyncVPulseSweepIntrinsic(SmuSyncVPulseSweepIntrinsic x)
