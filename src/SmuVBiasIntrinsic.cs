@@ -850,7 +850,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		{
 			var samp = intrinsic as SmuVSamplingBiasIntrinsic;
 			if (samp != null)
-				return samp.Smu.Traits.GetTypicalISources();
+				return samp.Smu.Traits.GetTypicalVSources();
 			return new IQualifiedDouble[0];
 		}
 
