@@ -130,7 +130,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		
 			SourListCurr					src_sour_list_curr = 
 				new SourListCurr();
-			src_sour_list_curr.Sources			= this.cs.Sources;
+			src_sour_list_curr.Sources			= this.SecureSources();
 		
 			SourSweRang						src_sour_swe_rang =
 				new SourSweRang();

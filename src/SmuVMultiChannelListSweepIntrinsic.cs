@@ -150,7 +150,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             // Source Voltage.
             SourVoltImm SourVolt = new SourVoltImm { Source = peakTarget };
             SourVoltModeList SourVoltMode = new SourVoltModeList();
-            SourListVolt SourListV = new SourListVolt() { Sources = this.vs.Sources };
+            SourListVolt SourListV = new SourListVolt() { Sources = this.SecureSources() };
 
             // Sweep Parameter Setting.
             SourSweRang SourSwepRang = new SourSweRang { Mode = SweepRangingModes.Best };
