@@ -56,7 +56,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			this.mainFrame = x.mainFrame;
 			this.hpSmus = (HpSmuCollection) x.hpSmus.Clone();
 			this.hp2910Smus = (Hp2910SmuCollection) x.hp2910Smus.Clone();
-			this.slotMask  = new ArrayList();
+			this.slots = x.slots == null ? null : (UntQR[]) x.slots.Clone();
+			this.numberOfFrames = x.numberOfFrames;
+			this.slotMask  = new ArrayList(x.slotMask);
 			map            = null;
 			masklessMap    = null;
 			ports          = null;
@@ -380,20 +382,26 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 			// Only the first two slots of the appended model are used.
 			for(int i = 0; i < untQRs.Length && i < slots.Length; i++){
+				bool accepted = false;
 				foreach(Channel ch in Channel.FromSlot(frameIndex, slots[i])){
 					foreach(IChannelUnitCollectable concrete in concretes){
 						if(concrete.Collect(ch, untQRs[i])){
-							// Slots grow by one for every accepted channel, not once per slot, so
-							// a slot with several channels is appended several times.
-							int count = this.slots.Length + 1;
-							Array.Resize(ref this.slots, count);
-							this.slots[count - 1] = untQRs[i];
+							accepted = true;
 							break;
 						}
 					}
 				}
+				// Slots grow by one for each slot that has an accepted channel.
+				if(accepted){
+					int count = this.slots == null ? 1 : this.slots.Length + 1;
+					Array.Resize(ref this.slots, count);
+					this.slots[count - 1] = untQRs[i];
+				}
 			}
 
+			ClearMasklessMap();
+			ClearMap();
+			ClearPorts();
 		}
 
 		// <summary> ユニット情報からリソースマップを取得する
