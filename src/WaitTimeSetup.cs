@@ -55,11 +55,22 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         public WaitTimeSetup(WaitTimeSetup x)
             : base(x)
         {
-            // WaitTimeParam is a struct, so this copies the switch and the two references. The
-            // QualifiedDouble objects themselves stay shared with the source setup, and setting a
-            // Value on a clone also changes the original.
-            this.opWait = x.opWait;
-            this.mnWait = x.mnWait;
+            // Each QualifiedDouble is rebuilt, so the copy does not share gain or offset objects
+            // with the source setup.
+            this.opWait = CopyParam(x.opWait);
+            this.mnWait = CopyParam(x.mnWait);
+        }
+
+        private static WaitTimeParam CopyParam(WaitTimeParam p)
+        {
+            WaitTimeParam c = p;
+            c.WtGain = new QualifiedDouble(p.WtGain.Value, int.MaxValue, CoeffTraits.Resolution, new ValidValidityQualifier());
+            c.WtOffset = new QualifiedDouble(p.WtOffset.Value, int.MaxValue, OffsetTraits.Resolution, new ValidValidityQualifier());
+            if (p.WtStat.Equals(Switch.Off))
+            {
+                c.WtGain.ValidityBase = new InvalidValidityQualifier();
+            }
+            return c;
         }
 
         #endregion
