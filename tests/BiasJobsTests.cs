@@ -185,6 +185,9 @@ namespace Tests
 			wait.SourceOffset = new FullScaleQualifiedDouble(0.01);
 			wait.MonitorStat = Switch.Off;
 			wait.MonitorOffset = new FullScaleQualifiedDouble(0.5);
+			WaitTimeSetup copy = (WaitTimeSetup)wait.Clone();
+			copy.SourceCoeff = new FullScaleQualifiedDouble(1);
+			copy.MonitorStat = Switch.On;
 			wait.SetUp();
 			wait.ThrowOnError();
 			foreach (int n in new[] { 1, 2 })

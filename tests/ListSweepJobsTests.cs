@@ -54,6 +54,38 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CopiedTimingKeepsItsOwnDelayAndTheSecondaryBiasHoldsTheFirstValue()
+		{
+			Session session = Session.Open("B2902A", false, 1000);
+			foreach (bool pulsed in new[] { false, true })
+			{
+				IvListSweepTimingSetup timing = new IvListSweepTimingSetup(session.Context);
+				timing.Pulsed = pulsed;
+				timing.DelayTimeSclr = new FullScaleQualifiedDouble(0.01);
+				((IvListSweepTimingSetup)timing.Clone()).DelayTimeSclr = new FullScaleQualifiedDouble(0.02);
+				Assert.Equal(0.01, timing.DelayTime[0][0]);
+			}
+
+			IvListSweepSourceSetup source = Build(session, new[] { new[] { 1.0 } }, new[] { true }, null);
+			MultiChannelBiasSetup bias = new MultiChannelBiasSetup(session.Context);
+			SmuIvBiasSetup lead = (SmuIvBiasSetup)bias.Sequence.Add(source.Secondary.Sweep.SmuDscr);
+			source.Secondary.Sweep = source.Secondary.ISweep;
+			source.Secondary.Sweep.Enabled = true;
+			source.Secondary.Sweep.Sources = new QualifiedDoubleTable(new[] { 2E-4, 4E-4 }, new QualifiedDouble(0));
+			source.Secondary.Sweep.Compliance = new QualifiedDouble(5);
+			source.Secondary.ISweep.Associate(lead.IBias);
+			source.SetUp();
+			Assert.Equal(2E-4, lead.IBias.Source.Value);
+			Assert.Equal(5, lead.IBias.Compliance.Value);
+			source.Secondary.Sweep = source.Secondary.VSweep;
+			source.Secondary.Sweep.Enabled = true;
+			source.Secondary.Sweep.Sources = new QualifiedDoubleTable(new[] { 0.5, 1.0 }, new QualifiedDouble(0));
+			source.Secondary.VSweep.Associate(lead.VBias);
+			source.SetUp();
+			Assert.Equal(0.5, lead.VBias.Source.Value);
+		}
+
+		[Fact]
 		public void ListSweepRefusesTooLongListsValuesBeyondTheSmuAndThePowerEnvelopeAndNoMonitor()
 		{
 			Session session = Session.Open("B2902A", true, 1000);

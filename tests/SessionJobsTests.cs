@@ -73,9 +73,19 @@ namespace Tests
 			session.Configuration.Mask(ModuleSlot.Slot2);
 			Assert.Single(session.Configuration.GetSmus());
 			Assert.Equal(1, session.Configuration.Ports.Count);
+			UnitConfiguration copy = (UnitConfiguration)session.Configuration.Clone();
+			Assert.Single(copy.GetSmus());
+			Assert.Equal(session.Configuration.SlotConfiguration, copy.SlotConfiguration);
+			Assert.Equal("B2912A", copy.GetFirstUnitName());
 			session.Configuration.Unmask(ModuleSlot.Slot2);
 			Assert.Equal(2, session.Configuration.GetSmus().Length);
 			Assert.Single(Session.Open("B2901A", true, 1000).Configuration.GetSmus());
+
+			UnitConfiguration appended = new UnitConfiguration(session.MainFrame);
+			Assert.Empty(appended.GetSmus());
+			appended.AppendConfiguration(0, "B2912A", session.Cuio);
+			Assert.Equal(2, appended.GetSmus().Length);
+			Assert.Equal(session.Configuration.SlotConfiguration, appended.SlotConfiguration);
 		}
 
 		[Fact]

@@ -109,6 +109,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void PulsedCurrentSweepsKeepTheLogScaleAndTakeVoltageCompliances()
+		{
+			Session session = Session.Open("B2902A", false, 1000);
+			SmuDescriptorSet smus = session.Configuration.Map.GetSmuDescriptors();
+			IvSweepSourceSetup log = Program.BuildStaircaseSweep(session.Context, smus[0], smus[1], false, 1E-4, 1E-3, 3, "LOG10", "SINGLE", 5);
+			log.Primary.Sweep.PrimaryPulsed = true;
+			log.Primary.Sweep.Locus = SweepMode.DoubleLocus;
+			log.SetUp();
+			Assert.Contains(":SOUR1:SWE:SPAC LOG", session.Device.Received);
+			Assert.Contains(":SOUR1:SWE:STA DOUB", session.Device.Received);
+
+			IvSweepSourceSetup synchronous = Program.BuildStaircaseSweep(session.Context, smus[0], smus[1], false, 1E-4, 1E-3, 4, "LINEAR", "SINGLE", 5);
+			synchronous.Primary.Sweep.Synchronous.SmuDscr = smus[1];
+			synchronous.Primary.Sweep.Synchronous.Enabled = true;
+			synchronous.Primary.Sweep.SynchronousPulsed = true;
+			synchronous.Primary.Sweep.Synchronous.Compliance = new QualifiedDouble(20);
+			synchronous.SetUp();
+			Assert.Contains(session.Device.Received, m => m.EndsWith(":VOLT:PROT 20"));
+		}
+
+		[Fact]
 		public void TriggerAndReaderRunOfflineAndAbortClearsAPendingReply()
 		{
 			Session offline = Session.Open("B2902A", true, 1000);
