@@ -9,11 +9,11 @@ using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 namespace Example
 {
 	/// <summary>
-	/// J5-J8: output ports, DC bias, measurement ranging and integration time, wait times.
+	/// Output ports, DC bias, measurement ranging and integration time, wait times.
 	/// </summary>
 	public static partial class Program
 	{
-		#region J5 output ports
+		#region Output ports
 		/// <summary>
 		/// Turns the ports of smus=&lt;SMU1,...&gt; on (the others off) with filter=ON|OFF,
 		/// low=GROUNDED|FLOATING and hcap=ON|OFF, then retains, stabilizes and sets them down.
@@ -66,7 +66,7 @@ namespace Example
 		}
 		#endregion
 
-		#region J6 DC bias
+		#region DC bias
 		/// <summary>
 		/// Biases smus=&lt;SMU1,...&gt;: for the k-th one mode&lt;k&gt;=V|I, source&lt;k&gt; and compliance&lt;k&gt;
 		/// (defaults V, k volts, 0.1 A; I: 20 V); then reads back the compliance side of every channel.
@@ -150,7 +150,7 @@ namespace Example
 		}
 		#endregion
 
-		#region J7 measurement ranging and integration time
+		#region Measurement ranging and integration time
 		/// <summary>
 		/// Monitors smus=&lt;SMU1,...&gt; biased at source=&lt;volts&gt;: measure=I|V, ranging=AUTO|LIMITED AUTO|FIXED,
 		/// range=&lt;boundary&gt; (e.g. 1mA, 2V), rating=NORMAL|RESOLUTION|SPEED, coeff=&lt;rating coefficient&gt;;
@@ -199,7 +199,7 @@ namespace Example
 		}
 		#endregion
 
-		#region J8 wait times
+		#region Wait times
 		/// <summary>
 		/// Sets the source and monitor wait of every SMU: src=ON|OFF, srccoeff, srcoffset, mon=ON|OFF,
 		/// moncoeff, monoffset.
@@ -227,7 +227,7 @@ namespace Example
 		}
 		#endregion
 
-		#region Helpers of J5-J8
+		#region Helpers
 		/// <summary>
 		/// The SMUs named by smus=&lt;SMU1,...&gt; (default SMU1).
 		/// </summary>

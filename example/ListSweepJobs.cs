@@ -10,7 +10,7 @@ namespace Example
 {
 	public static partial class Program
 	{
-		#region J11 list sweep
+		#region List sweep
 		/// <summary>
 		/// A list sweep of list1=&lt;v,v,...&gt; on SMU1 and, when given, list2 on SMU2; sourceN=V|I
 		/// picks what SMU N forces, complianceN its compliance; stop, post and retention name the

@@ -9,11 +9,11 @@ using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 namespace Example
 {
 	/// <summary>
-	/// J10: the multi-channel staircase sweep.
+	/// The multi-channel staircase sweep.
 	/// </summary>
 	public static partial class Program
 	{
-		#region J10 multi-channel staircase sweep
+		#region Multi-channel staircase sweep
 		/// <summary>
 		/// Sweeps SMU1 in voltage (vstart, vstop, icomp) and SMU2 in current (istart, istop, vcomp)
 		/// together over steps points (locus=SINGLE|DOUBLE, scale=LINEAR|LOG10, stop=NONE|STOP ANY ABNORMAL,

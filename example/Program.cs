@@ -87,7 +87,7 @@ namespace Example
 		}
 		#endregion
 
-		#region J1 session
+		#region Session
 		/// <summary>
 		/// Queues and flushes commands, clears errors, resets, clears and locks the session; an
 		/// error the instrument reports (value=&lt;volts&gt; beyond its range) reaches ErrorOccurred.
@@ -115,7 +115,7 @@ namespace Example
 		}
 		#endregion
 
-		#region J2 identity and line frequency
+		#region Identity and line frequency
 		/// <summary>
 		/// Prints the mainframe identity and sets the line frequency (lfr=50Hz|60Hz).
 		/// </summary>
@@ -142,7 +142,7 @@ namespace Example
 		}
 		#endregion
 
-		#region J3 configuration
+		#region Configuration
 		/// <summary>
 		/// Prints the SMUs and ports of the configuration, masking slot=&lt;n&gt; on the way.
 		/// </summary>
@@ -163,7 +163,7 @@ namespace Example
 		}
 		#endregion
 
-		#region J4 completion and errors
+		#region Completion and errors
 		/// <summary>
 		/// Waits for completion, then turns an error the instrument reports after a message it does
 		/// not know (message=&lt;text&gt;) into a setup exception; mask=&lt;code&gt; lets that code through.
@@ -204,7 +204,7 @@ namespace Example
 		}
 		#endregion
 
-		#region J17 translation
+		#region Translation
 		/// <summary>
 		/// Translates unit=&lt;name&gt;, vm=&lt;range&gt; and im=&lt;range&gt; into their descriptors.
 		/// </summary>

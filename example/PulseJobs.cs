@@ -8,7 +8,7 @@ namespace Example
 {
 	public static partial class Program
 	{
-		#region J12 pulsed measurement
+		#region Pulsed measurement
 		/// <summary>
 		/// Pulses smu=&lt;n&gt; from base=&lt;V&gt; to peak=&lt;V&gt; (compliance=&lt;A&gt;) with
 		/// period=&lt;s&gt; and width=&lt;s&gt;, checks the timing, triggers and reads the peak current.
@@ -45,7 +45,7 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The staircase sweep of J9 on SMU1 with its primary pulsed: peaks from start=&lt;V&gt; to
+		/// The staircase sweep of the sweep job on SMU1 with its primary pulsed: peaks from start=&lt;V&gt; to
 		/// stop=&lt;V&gt; in points=&lt;n&gt; (compliance=&lt;A&gt;) on base=&lt;V&gt;, with
 		/// period=&lt;s&gt; and width=&lt;s&gt;.
 		/// </summary>
@@ -56,7 +56,7 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The list sweep of J11 on SMU1 with its primary pulsed: peaks list=&lt;v,v,...&gt;
+		/// The list sweep of the listsweep job on SMU1 with its primary pulsed: peaks list=&lt;v,v,...&gt;
 		/// (compliance=&lt;A&gt;) on base=&lt;V&gt;, with delay=&lt;s&gt;, width=&lt;s&gt;,
 		/// period=&lt;s&gt; and mdelay=&lt;s&gt; (0 = auto).
 		/// </summary>
@@ -70,8 +70,8 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The staircase sweep of J9 with a pulsed primary voltage: its pulse setup (base, period,
-		/// width) enabled by the sweep and checked against the aperture, then measured as J9 does;
+		/// The staircase sweep of the sweep job with a pulsed primary voltage: its pulse setup (base, period,
+		/// width) enabled by the sweep and checked against the aperture, then measured as the sweep job does;
 		/// returns its rows.
 		/// </summary>
 		public static List<IQualifiedDouble[]> MeasurePulsedStaircase(ISetupContext context, SmuDescriptor smu, SmuDescriptor other, double start, double stop, int points, double compliance, double pulseBase, double period, double width)
@@ -95,9 +95,9 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The list sweep of J11 with a pulsed primary voltage list: its pulse channel (base, delay,
+		/// The list sweep of the listsweep job with a pulsed primary voltage list: its pulse channel (base, delay,
 		/// width) associated with the list, the period and measurement delay, both timing
-		/// inspectors, the pulsed monitor and timing, then measured as J11 does; returns its rows.
+		/// inspectors, the pulsed monitor and timing, then measured as the listsweep job does; returns its rows.
 		/// </summary>
 		public static List<IQualifiedDouble[]> MeasurePulsedList(ISetupContext context, SmuDescriptor smu, SmuDescriptor secondary, double[] peaks, double compliance, double pulseBase, double delay, double width, double period, double measurementDelay, out string[] columns)
 		{

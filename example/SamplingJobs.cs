@@ -9,7 +9,7 @@ namespace Example
 {
 	public static partial class Program
 	{
-		#region J13 sampling
+		#region Sampling
 		/// <summary>
 		/// Time-domain sampling on two SMUs: SMU1 forces a voltage (base v0, peak v), its current
 		/// is measured; SMU2 forces a current (base i0, peak i), its voltage is measured. Values:

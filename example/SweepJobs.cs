@@ -10,7 +10,7 @@ namespace Example
 {
 	public static partial class Program
 	{
-		#region J9 J14 J15 staircase sweep
+		#region Staircase sweep
 		/// <summary>
 		/// A staircase sweep on SMU1: source=V|I from start to stop in points points (scale=LINEAR|LOG10,
 		/// locus=SINGLE|DOUBLE) with compliance; ratio and/or offset add a synchronous sweep of SMU2;

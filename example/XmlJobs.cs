@@ -9,11 +9,11 @@ using Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives.ServiceInterface;
 namespace Example
 {
 	/// <summary>
-	/// J16: the setups of a measurement saved to an XML file and run from it.
+	/// The setups of a measurement saved to an XML file and run from it.
 	/// </summary>
 	public static partial class Program
 	{
-		#region J16 save and restore setups as XML
+		#region Save and restore setups as XML
 		/// <summary>
 		/// Builds the setups of kind=sweep|multisweep|multipulse|bias|listsweep as that job does, from the
 		/// job's values, and writes them with the unit configuration to file=&lt;path&gt;.

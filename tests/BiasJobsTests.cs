@@ -13,12 +13,12 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J5-J8: output ports, DC bias, measurement ranging and integration time, wait times, as the
+	/// Output ports, DC bias, measurement ranging and integration time, wait times, as the
 	/// example joins them.
 	/// </summary>
 	public class BiasJobsTests
 	{
-		#region J5 output ports
+		#region Output ports
 		[Fact]
 		public void PortSetupTurnsRequestedPortsOnAndIdleOnesOffOnlineAndOffline()
 		{
@@ -72,7 +72,7 @@ namespace Tests
 		}
 		#endregion
 
-		#region J6 DC bias
+		#region DC bias
 		[Fact]
 		public void BiasIsReadBackThroughTheMonitor()
 		{
@@ -122,7 +122,7 @@ namespace Tests
 		}
 		#endregion
 
-		#region J7 measurement ranging and integration time
+		#region Measurement ranging and integration time
 		[Fact]
 		public void MonitorRangingAndAdcModesReachTheInstrument()
 		{
@@ -175,7 +175,7 @@ namespace Tests
 		}
 		#endregion
 
-		#region J8 wait times
+		#region Wait times
 		[Fact]
 		public void WaitTimesReachEverySmu()
 		{

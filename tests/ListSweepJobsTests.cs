@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J11: the list sweep, built and run as the example joins the classes, and the values it refuses.
+	/// The list sweep, built and run as the example joins the classes, and the values it refuses.
 	/// </summary>
 	public class ListSweepJobsTests
 	{

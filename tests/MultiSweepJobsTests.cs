@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J10: the multi-channel staircase sweep, as the example joins it.
+	/// The multi-channel staircase sweep, as the example joins it.
 	/// </summary>
 	public class MultiSweepJobsTests
 	{

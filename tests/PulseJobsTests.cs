@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J12: one-channel, multi-channel and swept pulses as the example joins them, and the values
+	/// One-channel, multi-channel and swept pulses as the example joins them, and the values
 	/// the pulse setups, the pulsed biases and the timing inspectors refuse.
 	/// </summary>
 	public class PulseJobsTests

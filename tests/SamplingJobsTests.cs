@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J13: time-domain sampling on two SMUs, as the example joins the setups.
+	/// Time-domain sampling on two SMUs, as the example joins the setups.
 	/// </summary>
 	public class SamplingJobsTests
 	{

@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J1-J4 and J17: the session, the mainframe, the configuration, the error checks and the
+	/// The session, the mainframe, the configuration, the error checks and the
 	/// translators, as the example joins them.
 	/// </summary>
 	public class SessionJobsTests

@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J9, J14 and J15: the staircase sweep on one SMU, its trigger and reader, and the source
+	/// The staircase sweep on one SMU, its trigger and reader, and the source
 	/// series of the data display, as the example joins them.
 	/// </summary>
 	public class SweepJobsTests

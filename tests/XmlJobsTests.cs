@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// J16: setups saved as XML by the example and restored from it (deserialized, preset on a
+	/// Setups saved as XML by the example and restored from it (deserialized, preset on a
 	/// context over the restored unit configuration) keep their values and measure the same data.
 	/// </summary>
 	public class XmlJobsTests
