@@ -126,7 +126,7 @@ public class SmuPortSetup : ChannelUnitPortSetup, ISmuPortSetup
 		set {
 			// Anything other than Switch.On, including null or a foreign descriptor, is stored as
 			// Switch.Off.
-			this.SetFilter(((Switch)Switch.On).Equals(value)? Switch.On: Switch.Off);
+			this.SetFilter(Switch.On.Equals(value)? Switch.On: Switch.Off);
 			}
 		}
 	/// <summary>Returns a singleton of type <see cref="Switch.Set"/>.</summary>
@@ -172,7 +172,7 @@ public class SmuPortSetup : ChannelUnitPortSetup, ISmuPortSetup
 			}
 		set {
 			// Anything other than Grounded, including null, is stored as Floating.
-			this.SetLowState(((LowStateSwitch)LowStateSwitch.Grounded).Equals(value)?
+			this.SetLowState(LowStateSwitch.Grounded.Equals(value)?
 				LowStateSwitch.Grounded: LowStateSwitch.Floating);
 			}
 		}
@@ -196,7 +196,7 @@ public class SmuPortSetup : ChannelUnitPortSetup, ISmuPortSetup
 			}
 		set {
 			// Anything other than Switch.On, including null, is stored as Switch.Off.
-			this.SetHighCap(((Switch)Switch.On).Equals(value)? Switch.On: Switch.Off);
+			this.SetHighCap(Switch.On.Equals(value)? Switch.On: Switch.Off);
 			}
 		}
 	/// <summary>Returns a singleton of type <see cref="Switch.Set"/>.</summary>
@@ -230,7 +230,7 @@ public class SmuPortSetup : ChannelUnitPortSetup, ISmuPortSetup
 		OutpFiltLpasStat outpFiltLpasStat;
 		// With the filter on, the low-pass state is enabled first and then automatic filter mode
 		// is enabled on the same channel.
-		if (((Switch)this.filter).Equals(Switch.On)) {
+		if (this.filter.Equals(Switch.On)) {
 			OutpFiltAutoOn outpFiltAutoOn = new OutpFiltAutoOn();
 			outpFiltLpasStat = new OutpFiltLpasStatOn();
 			outpFiltLpasStat.Channel
@@ -251,7 +251,7 @@ public class SmuPortSetup : ChannelUnitPortSetup, ISmuPortSetup
 		// actually has to change.
 		OutpLowQR outpLowR = OutpLowQR.Parse(
 			Context.Cuios[smu.Channel.FrameIndex].QueryAsString(outpLowQ, 10000));
-		bool g = ((LowStateSwitch)this.lowState).Equals(LowStateSwitch.Grounded);
+		bool g = this.lowState.Equals(LowStateSwitch.Grounded);
 		if (outpLowR.Grounded != g) {
 
 			OutpQ outpQ = new OutpQ();
@@ -284,7 +284,7 @@ public class SmuPortSetup : ChannelUnitPortSetup, ISmuPortSetup
 				}
 			}
 
-		if (((Switch)this.highCap).Equals(Switch.On)) {
+		if (this.highCap.Equals(Switch.On)) {
 			// High capacitance mode is preceded by setting the source function to voltage on the
 			// same channel.
 			SourFuncModeVolt sourFuncModeVolt = new SourFuncModeVolt();

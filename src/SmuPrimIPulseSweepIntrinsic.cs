@@ -80,7 +80,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             // limits reject falls back to its constructor default, so converting another sweep
             // kind never fails on one field.
             this.primary.Mode = x.Mode.Locus.Equals(SweepMode.DoubleLocus) ?
-                (LinearSweepMode)LinearSweepMode.Double : (LinearSweepMode)LinearSweepMode.Single;
+                LinearSweepMode.Double : LinearSweepMode.Single;
             // Step is copied first, but setting Scale at the end recalculates it when the scale is
             // exponential.
             this.primary.Step = x.Step;
@@ -324,11 +324,11 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             if (primary.Mode.Locus.Equals(value)) return;
             // Any locus other than the double one maps to the single mode.
             if (this.scale is ExponentialSeries)
-                primary.Mode = ((SweepMode)LogSweepMode.Double).Locus.Equals(value) ?
-                    (LogSweepMode)LogSweepMode.Double : (LogSweepMode)LogSweepMode.Single;
+                primary.Mode = LogSweepMode.Double.Locus.Equals(value) ?
+                    LogSweepMode.Double : LogSweepMode.Single;
             else
-                primary.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(value) ?
-                    (LinearSweepMode)LinearSweepMode.Double : (LinearSweepMode)LinearSweepMode.Single;
+                primary.Mode = LinearSweepMode.Double.Locus.Equals(value) ?
+                    LinearSweepMode.Double : LinearSweepMode.Single;
         }
         /// <!--<value>Passes underlying SmuISweepIntrinsic.Scale property</value>-->
         protected override Series GetScale() {
@@ -338,13 +338,13 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             if (value is LinearSeries) {
                 // Switching between linear and exponential scales keeps the current single or
                 // double locus.
-                primary.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(primary.Mode.Locus) ?
-                    (LinearSweepMode)LinearSweepMode.Double : (LinearSweepMode)LinearSweepMode.Single;
+                primary.Mode = LinearSweepMode.Double.Locus.Equals(primary.Mode.Locus) ?
+                    LinearSweepMode.Double : LinearSweepMode.Single;
                 this.scale = value;
             }
             else if (value is ExponentialSeries) {
-                primary.Mode = ((SweepMode)LogSweepMode.Double).Locus.Equals(primary.Mode.Locus) ?
-                    (LogSweepMode)LogSweepMode.Double : (LogSweepMode)LogSweepMode.Single;
+                primary.Mode = LogSweepMode.Double.Locus.Equals(primary.Mode.Locus) ?
+                    LogSweepMode.Double : LogSweepMode.Single;
                 this.scale = value;
             }
             else {

@@ -346,7 +346,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
     {
       if (this.primary.Mode.Locus.Equals(value))
         return;
-      this.primary.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(value)
+      this.primary.Mode = LinearSweepMode.Double.Locus.Equals(value)
                         ? LinearSweepMode.Double
                         : LinearSweepMode.Single
                         ;
