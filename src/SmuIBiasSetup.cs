@@ -455,7 +455,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             this.Context.Cuios.FlushAllQueues();
             // The high voltage port is flagged when the voltage compliance magnitude exceeds 42 V,
             // e.g. -50 V compliance sets it, 40 V does not.
-            this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.Compliance.Value) > 42.0);
+            this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.Compliance.Value) > HIGH_VOLTAGE);
         }
 
         /// <summary>
@@ -495,7 +495,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                         }
                     }
                 }
-                this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.Compliance.Value) > 42.0);
+                this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.Compliance.Value) > HIGH_VOLTAGE);
                 
                 // Advances the order so the next multi-channel pulsed setup gets the following
                 // slot, e.g. 0 in gives 1 back.
@@ -527,7 +527,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                     }
                 }
             }
-            this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.Compliance.Value) > 42.0);
+            this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.Compliance.Value) > HIGH_VOLTAGE);
         }
 
         /// <summary>
@@ -553,7 +553,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
                         }
                     }
                 }
-                this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.Compliance.Value) > 42.0);
+                this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.Compliance.Value) > HIGH_VOLTAGE);
 
                 outputOrder++;
             }

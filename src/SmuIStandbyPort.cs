@@ -114,7 +114,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
             // The high-voltage flag follows the compliance magnitude, so it is refreshed on every
             // standby update, for example 200 V gives true and 0.2 V gives false.
-            this.isHighVoltage = Math.Abs(this.intrinsic.Compliance.Value) > 42.0D;
+            this.isHighVoltage = Math.Abs(this.intrinsic.Compliance.Value) > HIGH_VOLTAGE;
         }
 
         /// <summary>Responds to the channel being given charge time.</summary>

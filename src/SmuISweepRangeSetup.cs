@@ -250,7 +250,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
       ChannelUnitPort port = new ChannelUnitPort (this.intrinsic.Smu);
       // A compliance magnitude above 42 V marks the port as high voltage. The sign is ignored, so
       // -50 V counts (50 > 42), and exactly 42 V does not.
-      UpdateHighVoltagePort (port, Math.Abs (Compliance.Value) > 42.0);  // 42 [V]
+      UpdateHighVoltagePort (port, Math.Abs (Compliance.Value) > HIGH_VOLTAGE);  // 42 [V]
     }
 
 

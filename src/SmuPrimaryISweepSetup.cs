@@ -504,7 +504,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				}
 			}
 
-			UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.PrimSmu), Math.Abs(this.Compliance.Value) > 42.0);
+			UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.PrimSmu), Math.Abs(this.Compliance.Value) > HIGH_VOLTAGE);
 
 			if (this.synchronous.Enabled)
 			{

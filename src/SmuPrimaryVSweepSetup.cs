@@ -519,7 +519,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				}
 			}
 
-			UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.PrimSmu), Math.Abs(this.Start.Value) > 42.0 || Math.Abs(this.Stop.Value) > 42.0);
+			UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.PrimSmu), Math.Abs(this.Start.Value) > HIGH_VOLTAGE || Math.Abs(this.Stop.Value) > HIGH_VOLTAGE);
 
 			if (this.synchronous.Enabled)
 			{

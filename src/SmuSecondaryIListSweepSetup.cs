@@ -488,7 +488,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
 
             UpdateHighVoltagePort (new ChannelUnitPort ((ChannelUnit)intrinsic.Smu),
-                                   Math.Abs (GetCompliance().Value) > 42.0);
+                                   Math.Abs (GetCompliance().Value) > HIGH_VOLTAGE);
         }
 
         private void AdjustIntrinsicCompliance ()

@@ -641,7 +641,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				this.intrinsic.Inspect();
 			}
 
-			this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.compliance) > 42.0);
+			this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(this.compliance) > HIGH_VOLTAGE);
 		}
 
 		private void AdjustIntrinsicCompliance()

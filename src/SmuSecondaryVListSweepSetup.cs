@@ -602,7 +602,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			}
 
 			// The high-voltage port flag is raised when any list point exceeds 42 V in magnitude.
-			this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(min) > 42.0 || Math.Abs(max) > 42.0);
+			this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), Math.Abs(min) > HIGH_VOLTAGE || Math.Abs(max) > HIGH_VOLTAGE);
 		}
 
 		private void AdjustIntrinsicCompliance()

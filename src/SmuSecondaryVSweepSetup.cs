@@ -649,7 +649,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 				this.intrinsic.Inspect();
 			}
 
-			this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), GetPeak() > 42.0);
+			this.UpdateHighVoltagePort(new ChannelUnitPort(this.intrinsic.Smu), GetPeak() > HIGH_VOLTAGE);
 		}
 
 		private void AdjustIntrinsicCompliance()

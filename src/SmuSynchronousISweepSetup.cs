@@ -210,7 +210,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		{
 			this.UpdateHighVoltagePort(
 				new ChannelUnitPort(this.intrinsic.SyncSmu),
-				Math.Abs(this.Compliance.Value) > 42.0);
+				Math.Abs(this.Compliance.Value) > HIGH_VOLTAGE);
 		}
 
 		/// <summary>

@@ -210,7 +210,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		{
 			this.UpdateHighVoltagePort(
 				new ChannelUnitPort(this.intrinsic.SyncSmu),
-				Math.Abs(this.Start.Value) > 42.0 || Math.Abs(this.Stop.Value) > 42.0);
+				Math.Abs(this.Start.Value) > HIGH_VOLTAGE || Math.Abs(this.Stop.Value) > HIGH_VOLTAGE);
 		}
 
 		/// <summary>

@@ -555,7 +555,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 				UpdateHighVoltagePort(
 					new ChannelUnitPort(intrinsic.Smu),
-					Math.Abs(Base.Value) > 42 || Math.Abs(Source.Value) > 42);
+					Math.Abs(Base.Value) > HIGH_VOLTAGE || Math.Abs(Source.Value) > HIGH_VOLTAGE);
 			}
 			else if (intrinsic is SmuVSamplingBiasIntrinsic)
 			{
@@ -571,7 +571,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 				UpdateHighVoltagePort(
 					new ChannelUnitPort(intrinsic.Smu),
-					Math.Abs(Base.Value) > 42 || Math.Abs(Source.Value) > 42);
+					Math.Abs(Base.Value) > HIGH_VOLTAGE || Math.Abs(Source.Value) > HIGH_VOLTAGE);
 			}
 			else
 			{
@@ -587,7 +587,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 				UpdateHighVoltagePort(
 					new ChannelUnitPort(intrinsic.Smu),
-					Math.Abs(Source.Value) > 42);
+					Math.Abs(Source.Value) > HIGH_VOLTAGE);
 			}
 			// Queued commands reach the instrument only here. WrapUp does not flush, so its
 			// commands stay queued for a later flush.
@@ -625,7 +625,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 				UpdateHighVoltagePort(
 					new ChannelUnitPort(this.intrinsic.Smu),
-					Math.Abs(Base.Value) > 42 || Math.Abs(Source.Value) > 42);
+					Math.Abs(Base.Value) > HIGH_VOLTAGE || Math.Abs(Source.Value) > HIGH_VOLTAGE);
 
 				// One output slot is used per multi-channel pulse setup. The next setup receives
 				// the incremented order.
@@ -655,13 +655,13 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			{
 				UpdateHighVoltagePort(
 					new ChannelUnitPort(intrinsic.Smu),
-					Math.Abs(Base.Value) > 42 || Math.Abs(Source.Value) > 42);
+					Math.Abs(Base.Value) > HIGH_VOLTAGE || Math.Abs(Source.Value) > HIGH_VOLTAGE);
 			}
 			else
 			{
 				UpdateHighVoltagePort(
 					new ChannelUnitPort(intrinsic.Smu),
-					Math.Abs(Source.Value) > 42);
+					Math.Abs(Source.Value) > HIGH_VOLTAGE);
 			}
 		}
 
@@ -684,7 +684,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
 				UpdateHighVoltagePort(
 					new ChannelUnitPort(this.intrinsic.Smu),
-					Math.Abs(Base.Value) > 42 || Math.Abs(Source.Value) > 42);
+					Math.Abs(Base.Value) > HIGH_VOLTAGE || Math.Abs(Source.Value) > HIGH_VOLTAGE);
 
 				outputOrder += 1;
 			}

@@ -197,8 +197,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
 
             UpdateHighVoltagePort(new ChannelUnitPort(intrinsic.Smu), 
-                                  Math.Abs(min) > 42.0D ||
-                                  Math.Abs(max) > 42.0D);
+                                  Math.Abs(min) > HIGH_VOLTAGE ||
+                                  Math.Abs(max) > HIGH_VOLTAGE);
         }
 
 

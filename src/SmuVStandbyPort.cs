@@ -93,7 +93,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 
             // A source magnitude above 42 V in either polarity, for example -50 V, sets
             // isHighVoltage.
-            this.isHighVoltage = Math.Abs(this.intrinsic.Source.Value) > 42.0;
+            this.isHighVoltage = Math.Abs(this.intrinsic.Source.Value) > HIGH_VOLTAGE;
         }
 
         /// <summary>

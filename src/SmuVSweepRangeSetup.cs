@@ -400,7 +400,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
             }
             // The high voltage port state is set when either end of the sweep exceeds 42 V in
             // magnitude.
-            UpdateHighVoltagePort(new ChannelUnitPort(intrinsic.Smu), Math.Abs(Start.Value) > 42 || Math.Abs(Stop.Value) > 42);
+            UpdateHighVoltagePort(new ChannelUnitPort(intrinsic.Smu), Math.Abs(Start.Value) > HIGH_VOLTAGE || Math.Abs(Stop.Value) > HIGH_VOLTAGE);
         }
 
         /// <summary>
