@@ -55,22 +55,14 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
         public WaitTimeSetup(WaitTimeSetup x)
             : base(x)
         {
-            // Each QualifiedDouble is rebuilt, so the copy does not share gain or offset objects
-            // with the source setup.
-            this.opWait = CopyParam(x.opWait);
-            this.mnWait = CopyParam(x.mnWait);
-        }
-
-        private static WaitTimeParam CopyParam(WaitTimeParam p)
-        {
-            WaitTimeParam c = p;
-            c.WtGain = new QualifiedDouble(p.WtGain.Value, int.MaxValue, CoeffTraits.Resolution, new ValidValidityQualifier());
-            c.WtOffset = new QualifiedDouble(p.WtOffset.Value, int.MaxValue, OffsetTraits.Resolution, new ValidValidityQualifier());
-            if (p.WtStat.Equals(Switch.Off))
-            {
-                c.WtGain.ValidityBase = new InvalidValidityQualifier();
-            }
-            return c;
+            // WaitTimeParam is a struct, so this copies the switch; the gain and offset objects
+            // are cloned, so the copy does not share them with the source setup.
+            this.opWait = x.opWait;
+            this.opWait.WtGain = (QualifiedDouble)x.opWait.WtGain.Clone();
+            this.opWait.WtOffset = (QualifiedDouble)x.opWait.WtOffset.Clone();
+            this.mnWait = x.mnWait;
+            this.mnWait.WtGain = (QualifiedDouble)x.mnWait.WtGain.Clone();
+            this.mnWait.WtOffset = (QualifiedDouble)x.mnWait.WtOffset.Clone();
         }
 
         #endregion
