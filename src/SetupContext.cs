@@ -69,9 +69,9 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 			// leaves the original's list alone, though the items themselves are the same objects.
 			retention = new ChannelUnitPortCollection (x.retention.ToArray ());
 
-			// The Hi-Speed ADC setting is deliberately not carried over; a clone always starts
-			// with null here, unlike the selector setting on the next line.
-			hsAdcSetting = null;
+			// The Hi-Speed ADC setting is cloned, so a later commit on either context leaves the
+			// other's alone; the selector setting is a value and is copied.
+			hsAdcSetting = x.hsAdcSetting == null ? null : (IntegTimeHs) x.hsAdcSetting.Clone ();
 			selectorSetting = x.selectorSetting;
 		}
 
@@ -180,7 +180,7 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		public object Clone()
 		{
 			// Clone goes through the copy constructor, so the sharing rules there (matrix shared,
-			// rest copied, ADC setting reset) apply.
+			// rest copied) apply.
 			return new SetupContext (this);
 		}
 

@@ -113,8 +113,8 @@ namespace Agilent.B1500.Instrumentation.Models.TelbeTo.Primitives
 		/// <returns>a newly created qualified-double as a PowerCompliance value</returns>
 		public static IQualifiedDouble CreatePwrCmp (Smu smu, double value)
 		{
-			// Unlike CreateQualifiedDouble, this overload defaults to an invalid value.
-			return CreatePwrCmp (smu, value, false);
+			// Like CreateQualifiedDouble, this overload defaults to a valid value.
+			return CreatePwrCmp (smu, value, true);
 		}
 
 		/// <summary>

@@ -154,6 +154,8 @@ namespace Tests
 			Assert.Equal(new[] { ":SENS2:VOLT:RANG:AUTO ON", ":SENS2:VOLT:RANG:AUTO:LLIM 20", ":SENS2:VOLT:RANG:AUTO:MODE RES", ":SENS2:VOLT:RANG:AUTO:THR 80" }, After(session, ":SENS2:VOLT:RANG:AUTO ON", 4));
 			Assert.Contains(":SENS2:VOLT:APER 0.0005", session.Device.Received);
 			Assert.Equal(0.0005, session.Context.HsAdcSetting is IntegTimeHsManual ? ((IntegTimeHsManual)session.Context.HsAdcSetting).ToSeconds() : 0, 9);
+			SetupContext copy = (SetupContext)session.Context.Clone();
+			Assert.Equal(0.0005, copy.HsAdcSetting is IntegTimeHsManual ? ((IntegTimeHsManual)copy.HsAdcSetting).ToSeconds() : 0, 9);
 
 			adc.HsAdc.Mode = HsAdcAveragingSetup.AveragingMode.Plc;
 			adc.HsAdc.Plc.CoeffValue = 10;

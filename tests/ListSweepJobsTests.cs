@@ -83,6 +83,7 @@ namespace Tests
 			source.Secondary.VSweep.Associate(lead.VBias);
 			source.SetUp();
 			Assert.Equal(0.5, lead.VBias.Source.Value);
+			Assert.IsType<ValidValidityQualifier>(((QualifiedDouble)source.Secondary.VSweep.PowerCompliance).ValidityBase);
 		}
 
 		[Fact]
